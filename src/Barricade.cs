@@ -1,0 +1,57 @@
+using UnityEngine;
+
+namespace Zalmera {
+public class Barricade : MonoBehaviour
+{
+	public Transform onRoadCars;
+	public SpriteRenderer arrowSr;
+
+	Animator anim;
+	Container cardContainer;
+	public bool isClosed = true;
+	 
+
+	void Start() {
+		anim = GetComponent<Animator>();
+		StartBlinking();
+		cardContainer = GetComponentInChildren<Container>();
+		isClosed = true;
+	}
+
+	public void OpenBarricade() {
+		if (isClosed) {
+			anim.Play("Open");
+			isClosed = false;
+			StopBlinking();
+			// StopBlinking cancels all invokes on this component, so the close check must be
+			// scheduled after it.
+			Invoke("CloseBarricadeIfNoCar", 5f);
+		}
+	}
+
+	public void CloseBarricade() {
+		anim.Play("Close");
+		isClosed = true;
+		StartBlinking();
+	}
+
+	public void StartBlinking() {
+		arrowSr.enabled = true;
+		// StartBlinking and StartBlinking1 invoke each other, toggling the arrow every 0.5 s until
+		// cancelled.
+		Invoke("StartBlinking1", 0.5f);
+	}
+
+	void StartBlinking1() {
+		arrowSr.enabled = false;
+		Invoke("StartBlinking", 0.5f);
+	}
+
+	public void StopBlinking() {
+		CancelInvoke();
+		arrowSr.enabled = false;
+	}
+
+}
+
+}

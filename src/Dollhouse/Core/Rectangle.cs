@@ -1,0 +1,24 @@
+using UnityEngine;
+
+namespace Dollhouse.Core
+{
+    /// <summary>
+    /// A value type, so assigning it copies every field. No field is computed from another, so
+    /// after changing Center, Width or Height the corners and edge midpoints must be set again by
+    /// the caller.
+    /// </summary>
+    public struct Rectangle
+    {
+        public Vector2 Center;
+        public float Width;
+        public float Height;
+        public Vector2 LeftBottomCorner;
+        public Vector2 LeftTopCorner;
+        public Vector2 RightTopCorner;
+        public Vector2 RightBottomCorner;
+        public Vector2 Left;
+        public Vector2 Top;
+        public Vector2 Right;
+        public Vector2 Bottom;
+    }
+}

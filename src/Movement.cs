@@ -1,0 +1,34 @@
+using UnityEngine;
+
+namespace Zalmera {
+	/// <summary>
+	/// Lerps obj from its position at setup to that position plus offset. A factor of 0 gives start
+	/// and 1 gives end; Vector3.Lerp clamps the factor.
+	/// </summary>
+	public class Movement {
+		public Transform obj;
+		Vector3 start;
+		Vector3 end;
+
+		public Movement(Vector3 offset,GameObject o) {
+			obj = o.transform;
+			start = obj.position;
+			end = start + offset;
+		}
+
+		public void Start(Vector3 offset,GameObject o = null) {
+			if (o != null)
+				obj = o.transform;
+			start = obj.position;
+			end = start + offset;
+		}
+
+		public void Move(float factor) {
+			obj.position = Vector3.Lerp (start, end, factor);
+		}
+
+		public void Rotate(float angle){
+			obj.transform.Rotate (Vector3.forward, angle);
+		}
+	}
+}
