@@ -116,13 +116,13 @@ namespace Zalmera
 			}
 		}
 	
-		void HandleLoadScene(global::Scene.Type currentScene)
+		void HandleLoadScene(Scene.Type currentScene)
 		{
 			// Only the item currently held refreshes the markers when the scene changes, showing
 			// them in the garage and clearing them elsewhere.
 			if (InputManager.Instance.TopMost == pc && pc != null)
 			{
-				if (currentScene == global::Scene.Type.Garage)
+				if (currentScene == Scene.Type.Garage)
 				{
 					foreach (var c in CarManager.Instance.cars)
 					{

@@ -22,6 +22,15 @@ namespace Zalmera
 			SnapToSupport.supports.Add (this);
 		}
 
+		public float FindDistanceToSegment(Vector3 point, ref Vector3 closestPoint)
+		{
+			Vector3 segment = end.position - start.position;
+			float lengthSqr = segment.x * segment.x + segment.y * segment.y;
+			float t = lengthSqr == 0 ? 0 : Mathf.Clamp01(((point.x - start.position.x) * segment.x + (point.y - start.position.y) * segment.y) / lengthSqr);
+			closestPoint = start.position + segment * t;
+			return Vector2.Distance(point, closestPoint);
+		}
+
 		void OnDrawGizmos()
 		{
 			if (start == null || end == null)

@@ -96,6 +96,9 @@ namespace Zalmera {
         LongShelfItem,
         CoinTrash,
         MufflerContainer,
-        AntennaContainer
+        AntennaContainer,
+        Sponge,
+        Empty,
+        Tire
     }
 }

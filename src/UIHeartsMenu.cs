@@ -29,7 +29,7 @@ namespace Zalmera {
 		/// <param name="scene">Scene.</param>
 		void HandleLoadScene(Scene.Type scene)
 		{
-			if (scene == Scene.Type.Main)
+			if (scene == Scene.Type.MainMenu)
 			{
 				// Scale zero hides the menu on the main scene without disabling the object, so its
 				// event handlers stay subscribed.
