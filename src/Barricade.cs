@@ -15,6 +15,7 @@ public class Barricade : MonoBehaviour
 		anim = GetComponent<Animator>();
 		StartBlinking();
 		cardContainer = GetComponentInChildren<Container>();
+		cardContainer.OnReceivedObject += pc => OpenBarricade();
 		isClosed = true;
 	}
 
@@ -27,6 +28,18 @@ public class Barricade : MonoBehaviour
 			// scheduled after it.
 			Invoke("CloseBarricadeIfNoCar", 5f);
 		}
+	}
+
+	void CloseBarricadeIfNoCar() {
+		foreach (CarTest car in onRoadCars.GetComponentsInChildren<CarTest>()) {
+			Bounds b = car.GetComponent<BoxCollider2D>().bounds;
+			// A car whose body spans the barricade's x stands under it: look again later.
+			if (b.min.x < transform.position.x && b.max.x > transform.position.x) {
+				Invoke("CloseBarricadeIfNoCar", 5f);
+				return;
+			}
+		}
+		CloseBarricade();
 	}
 
 	public void CloseBarricade() {

@@ -21,5 +21,6 @@ namespace Zalmera
             // Hands the bag to the shared trash container.
             CarManager.Instance.trashContainer.Receive(pc);
         }
+        void DestroyObject() => pc.SelfDestroy();
     }
 }

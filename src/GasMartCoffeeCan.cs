@@ -1,0 +1,79 @@
+using UnityEngine;
+
+namespace Zalmera
+{
+	/// <summary>
+	/// The coffee pot of the gas-mart machine. The machine fills it with three servings; poured
+	/// over an empty cup it fills the cup and uses up one.
+	/// </summary>
+	public class GasMartCoffeeCan : MonoBehaviour
+	{
+		/// <summary>
+		/// Servings left: 3 when full, 0 when empty.
+		/// </summary>
+		public int coffeInt;
+		/// <summary>
+		/// The coffee inside the pot, shown while a serving is left.
+		/// </summary>
+		public SpriteRenderer coffee;
+		/// <summary>
+		/// Point test at the pot position plus offset, looking for a cup under the spout.
+		/// </summary>
+		public Vector2 offset;
+		public LayerMask layerMask;
+
+		PickController pc;
+		bool isPouring;
+
+		void Start()
+		{
+			pc = GetComponent<PickController>();
+			pc.OnMouseDrag += HandleMouseDrag;
+			coffee.enabled = coffeInt > 0;
+		}
+
+		/// <summary>
+		/// Invoked by name by FillCoffeeCan one second after the machine is pressed.
+		/// </summary>
+		void FillCan()
+		{
+			coffeInt = 3;
+			coffee.enabled = true;
+
+			// The machine turned both colliders off while filling.
+			var machine = GetComponentInParent<FillCoffeeCan>();
+			machine.GetComponent<BoxCollider2D>().enabled = true;
+			GetComponent<BoxCollider2D>().enabled = true;
+			machine.StopMachine();
+		}
+
+		void HandleMouseDrag()
+		{
+			if (coffeInt <= 0 || isPouring)
+				return;
+
+			RaycastHit2D hit = Physics2D.Raycast((Vector2)transform.position + offset, Vector2.down, 0, layerMask);
+
+			// The hit can be the cup's cap slot, a child of the cup.
+			if (hit.transform != null && hit.transform.GetComponentInParent<CoffeeCup>() != null)
+			{
+				var cup = hit.transform.GetComponentInParent<CoffeeCup>();
+				if (!cup.isFilled && !cup.isCapOnIt)
+				{
+					// The cup sets isFilled only after its one-second fade, so pouring is
+					// blocked for that second to serve it once.
+					isPouring = true;
+					cup.FillCup();
+					coffeInt--;
+					coffee.enabled = coffeInt > 0;
+					Invoke("StopPouring", 1f);
+				}
+			}
+		}
+
+		void StopPouring()
+		{
+			isPouring = false;
+		}
+	}
+}

@@ -1,0 +1,22 @@
+// Stand-in for the Unity engine API (not the engine): the attributes the scripts use (HideInInspector, SerializeField, RequireComponent).
+using System;
+
+namespace UnityEngine
+{
+    public class HideInInspector : Attribute { }
+
+    public sealed class SerializeField : Attribute { }
+
+    // AddComponent adds the required components first when the object lacks them.
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0;
+        public Type m_Type1;
+        public Type m_Type2;
+
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
+    }
+}

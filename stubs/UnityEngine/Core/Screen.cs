@@ -1,0 +1,12 @@
+// Stand-in for the Unity engine API (not the engine): Screen (size set through Host.SetScreenSize).
+namespace UnityEngine
+{
+    public sealed class Screen
+    {
+        internal const int DefaultWidth = 1920, DefaultHeight = 1080;
+        internal static int s_Width = DefaultWidth, s_Height = DefaultHeight;
+
+        public static int width { get { return s_Width; } }
+        public static int height { get { return s_Height; } }
+    }
+}

@@ -1,0 +1,95 @@
+// Stand-in for the Unity engine API (not the engine): AudioSource (nothing is heard; keeps the play state and position).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class AudioSource : Behaviour
+    {
+        AudioClip m_Clip;
+        float m_Volume = 1f;
+        float m_Pitch = 1f;
+        bool m_Loop;
+        bool m_PlayOnAwake = true;
+        bool m_Mute;
+
+        [System.NonSerialized] bool m_Playing;
+        [System.NonSerialized] bool m_Paused;
+        [System.NonSerialized] float m_Time;
+        // Seconds left of each PlayOneShot sound still playing.
+        [System.NonSerialized] List<float> m_OneShots;
+
+        public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
+        public float volume { get { return m_Volume; } set { m_Volume = value; } }
+        public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
+        public bool loop { get { return m_Loop; } set { m_Loop = value; } }
+        public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
+        public bool mute { get { return m_Mute; } set { m_Mute = value; } }
+        public float time { get { return m_Time; } set { m_Time = value; } }
+
+        public bool isPlaying
+        {
+            get { return (m_Playing && !m_Paused) || (m_OneShots != null && m_OneShots.Count > 0); }
+        }
+
+        public void Play()
+        {
+            if (m_Clip == null) return;
+            m_Playing = true;
+            m_Paused = false;
+            m_Time = 0f;
+        }
+
+        public void Stop()
+        {
+            m_Playing = false;
+            m_Paused = false;
+            m_Time = 0f;
+            if (m_OneShots != null) m_OneShots.Clear();
+        }
+
+        public void Pause()
+        {
+            if (m_Playing) m_Paused = true;
+        }
+
+        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
+        public void PlayOneShot(AudioClip clip, float volumeScale)
+        {
+            if (clip == null) return;
+            if (m_OneShots == null) m_OneShots = new List<float>();
+            m_OneShots.Add(clip.length);
+        }
+
+        // Absorbs the rounding of summed frame steps, so a 1 s clip ends after 60 steps of 1/60 s.
+        internal const float Epsilon = 1e-4f;
+
+        // Advances playing sources; a clip that does not loop stops after its length.
+        internal static void TickAll(float dt)
+        {
+            foreach (GameObject go in Host.AllGameObjects)
+            {
+                if (!go.activeInHierarchy) continue;
+                foreach (AudioSource s in go.GetComponents<AudioSource>())
+                {
+                    if (!s.enabled) continue;
+                    float step = dt * Mathf.Abs(s.m_Pitch);
+                    if (s.m_OneShots != null)
+                    {
+                        for (int i = s.m_OneShots.Count - 1; i >= 0; i--)
+                        {
+                            s.m_OneShots[i] -= step;
+                            if (s.m_OneShots[i] <= 0f) s.m_OneShots.RemoveAt(i);
+                        }
+                    }
+                    if (!s.m_Playing || s.m_Paused) continue;
+                    if (s.m_Clip == null) { s.Stop(); continue; }
+                    s.m_Time += step;
+                    float length = s.m_Clip.length;
+                    if (s.m_Time < length - Epsilon) continue;
+                    if (s.m_Loop && length > 0f) s.m_Time %= length;
+                    else { s.m_Playing = false; s.m_Time = 0f; }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for the Unity engine API (not the engine): Shader (a name only), so a Material can be made as in Unity.
+namespace UnityEngine
+{
+    public class Shader : Object
+    {
+        Shader() { }
+
+        public static Shader Find(string name)
+        {
+            Shader s = new Shader();
+            s.name = name;
+            return s;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine API (not the engine): ForceMode2D.
+namespace UnityEngine
+{
+    public enum ForceMode2D
+    {
+        Force = 0,
+        Impulse = 1
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine API (not the engine): RigidbodyConstraints2D.
+using System;
+
+namespace UnityEngine
+{
+    [Flags]
+    public enum RigidbodyConstraints2D
+    {
+        None = 0,
+        FreezePositionX = 1,
+        FreezePositionY = 2,
+        FreezeRotation = 4,
+        FreezePosition = FreezePositionX | FreezePositionY,
+        FreezeAll = FreezePosition | FreezeRotation
+    }
+}
