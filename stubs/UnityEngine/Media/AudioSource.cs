@@ -12,6 +12,7 @@ namespace UnityEngine
         bool m_PlayOnAwake = true;
         bool m_Mute;
 
+        [System.NonSerialized] bool m_Live; // enabled on an active object
         [System.NonSerialized] bool m_Playing;
         [System.NonSerialized] bool m_Paused;
         [System.NonSerialized] float m_Time;
@@ -29,6 +30,17 @@ namespace UnityEngine
         public bool isPlaying
         {
             get { return (m_Playing && !m_Paused) || (m_OneShots != null && m_OneShots.Count > 0); }
+        }
+
+        // As in Unity: becoming enabled and active plays the clip when playOnAwake; being disabled or deactivated stops it.
+        internal override void RefreshState()
+        {
+            if (m_Destroyed) return;
+            bool live = enabled && gameObject.activeInHierarchy;
+            if (live == m_Live) return;
+            m_Live = live;
+            if (!live) Stop();
+            else if (m_PlayOnAwake) Play();
         }
 
         public void Play()
@@ -68,10 +80,9 @@ namespace UnityEngine
         {
             foreach (GameObject go in Host.AllGameObjects)
             {
-                if (!go.activeInHierarchy) continue;
                 foreach (AudioSource s in go.GetComponents<AudioSource>())
                 {
-                    if (!s.enabled) continue;
+                    if (!s.m_Live) continue;
                     float step = dt * Mathf.Abs(s.m_Pitch);
                     if (s.m_OneShots != null)
                     {

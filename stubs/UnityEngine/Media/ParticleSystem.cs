@@ -14,7 +14,7 @@ namespace UnityEngine
 
         [System.NonSerialized] bool m_Playing;
         [System.NonSerialized] float m_Time;
-        [System.NonSerialized] bool m_Awoken;
+        [System.NonSerialized] bool m_Live; // on an active object
 
         public MainModule main { get { return new MainModule(this); } }
         public EmissionModule emission { get { return new EmissionModule(this); } }
@@ -33,7 +33,6 @@ namespace UnityEngine
         {
             foreach (ParticleSystem ps in Systems(withChildren))
             {
-                ps.m_Awoken = true;
                 if (!ps.m_Playing) ps.m_Time = 0f;
                 ps.m_Playing = true;
             }
@@ -42,7 +41,7 @@ namespace UnityEngine
         public void Stop() { Stop(true); }
         public void Stop(bool withChildren)
         {
-            foreach (ParticleSystem ps in Systems(withChildren)) { ps.m_Awoken = true; ps.m_Playing = false; }
+            foreach (ParticleSystem ps in Systems(withChildren)) ps.m_Playing = false;
         }
 
         // Removes all particles; there are none to remove here.
@@ -54,7 +53,18 @@ namespace UnityEngine
             return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
         }
 
-        // Plays on awake the first frame its object is active (unless Play/Stop came first); a non-looping system stops after its duration.
+        // As in Unity: activation plays the system when playOnAwake; deactivation stops it.
+        internal override void RefreshState()
+        {
+            if (m_Destroyed) return;
+            bool live = gameObject.activeInHierarchy;
+            if (live == m_Live) return;
+            m_Live = live;
+            if (!live) m_Playing = false;
+            else if (m_PlayOnAwake) Play(false);
+        }
+
+        // A non-looping system stops after its duration.
         internal static void TickAll(float dt)
         {
             foreach (GameObject go in Host.AllGameObjects)
@@ -62,11 +72,6 @@ namespace UnityEngine
                 if (!go.activeInHierarchy) continue;
                 foreach (ParticleSystem ps in go.GetComponents<ParticleSystem>())
                 {
-                    if (!ps.m_Awoken)
-                    {
-                        ps.m_Awoken = true;
-                        if (ps.m_PlayOnAwake) ps.Play(false);
-                    }
                     if (!ps.m_Playing) continue;
                     ps.m_Time += dt;
                     if (ps.m_Time >= ps.m_Duration - AudioSource.Epsilon)
