@@ -100,7 +100,7 @@ namespace Zalmera
 
         /// <summary>
         /// Presses the item. Unless disableMove or isCar, it is lifted: taken out of the Container
-        /// that holds it, held still and drawn on the drag layer.
+        /// or other object that holds it, held still and drawn on the drag layer.
         /// </summary>
         public void MouseDown()
         {
@@ -114,6 +114,8 @@ namespace Zalmera
             Container holder = transform.parent != null ? transform.parent.GetComponent<Container>() : null;
             if (holder != null)
                 holder.Remove(this);
+            else
+                transform.SetParent(null);
 
             if (RigidbodyObj != null)
             {
