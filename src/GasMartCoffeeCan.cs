@@ -23,7 +23,7 @@ namespace Zalmera
 		public LayerMask layerMask;
 
 		PickController pc;
-		bool isPouring;
+		CoffeeCup cupUnderSpout;
 
 		void Start()
 		{
@@ -49,31 +49,23 @@ namespace Zalmera
 
 		void HandleMouseDrag()
 		{
-			if (coffeInt <= 0 || isPouring)
-				return;
-
 			RaycastHit2D hit = Physics2D.Raycast((Vector2)transform.position + offset, Vector2.down, 0, layerMask);
 
 			// The hit can be the cup's cap slot, a child of the cup.
-			if (hit.transform != null && hit.transform.GetComponentInParent<CoffeeCup>() != null)
-			{
-				var cup = hit.transform.GetComponentInParent<CoffeeCup>();
-				if (!cup.isFilled && !cup.isCapOnIt)
-				{
-					// The cup sets isFilled only after its one-second fade, so pouring is
-					// blocked for that second to serve it once.
-					isPouring = true;
-					cup.FillCup();
-					coffeInt--;
-					coffee.enabled = coffeInt > 0;
-					Invoke("StopPouring", 1f);
-				}
-			}
-		}
+			CoffeeCup cup = hit.transform != null ? hit.transform.GetComponentInParent<CoffeeCup>() : null;
 
-		void StopPouring()
-		{
-			isPouring = false;
+			// One serving each time the spout comes over a cup: the cup sets isFilled only after
+			// its one-second fade, so it cannot tell on its own that it is being served.
+			if (cup == cupUnderSpout)
+				return;
+			cupUnderSpout = cup;
+
+			if (cup != null && coffeInt > 0 && !cup.isFilled && !cup.isCapOnIt)
+			{
+				cup.FillCup();
+				coffeInt--;
+				coffee.enabled = coffeInt > 0;
+			}
 		}
 	}
 }
