@@ -269,6 +269,7 @@ namespace Zalmera {
 			// Sorts the dropped cloth one above the parent sprite so it draws in front of it.
 			currentCloth.GetComponent<PickController> ().SetSortingOrderTo (GetComponentInParent<SpriteRenderer> ().sortingOrder +1, "S_PICK");
 			currentCloth.GetComponent<Rigidbody2D>().isKinematic=true;
+			currentCloth.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
 			currentCloth.transform.localScale = new Vector3 (1,1,1);
 			currentCloth.GetComponent<PickController> ().onFreezeLayer = true;
 				currentCloth.GetComponent<PickController> ().SetSpritesSortingOrders ();

@@ -32,8 +32,8 @@ namespace Zalmera.Tests
 			Host.Step();
 
 			DragAndDrop(new Vector3(-4, 0, 0), slot.transform.position);
-			// The old one is laid down over 0.2 s.
-			Host.Seconds(0.25f);
+			// The old one is laid down over 0.2 s and stays there.
+			Host.Seconds(1f);
 
 			Assert.Same(slot.transform, newOutfit.transform.parent);
 			Assert.True(newOutfit.standing.activeSelf);
@@ -41,7 +41,7 @@ namespace Zalmera.Tests
 			Assert.Null(oldOutfit.transform.parent);
 			Assert.True(oldOutfit.folded.activeSelf);
 			// Down from the slot to the character's feet.
-			Assert.InRange(oldOutfit.GetComponent<BoxCollider2D>().bounds.min.y, -4f, -1.49f);
+			Assert.Equal(-1.5f, oldOutfit.GetComponent<BoxCollider2D>().bounds.min.y, 2);
 
 			DragAndDrop(head, seat.transform.position + head);
 
