@@ -1,0 +1,121 @@
+using UnityEngine;
+using Xunit;
+
+namespace Zalmera.Tests
+{
+	public class SoundTests : SceneTest
+	{
+		[Fact]
+		public void InitAndPlayDriveTheNamedClip()
+		{
+			Managers(Clip("engine", 1), Clip("horn", 0.5f));
+			var car = Obj("Car");
+			Wake(car);
+
+			var engine = SoundManager.Instance.Init(SoundManager.SoundType.Effect, "engine", 0.7f, true, car.transform, true);
+			var source = Source("engine", car.transform);
+			Assert.False(source.isPlaying);
+			engine.Play();
+			Assert.True(source.isPlaying);
+			Assert.Equal(0.7f, source.volume);
+			Assert.True(source.loop);
+			engine.Volume = 0.3f;
+			Assert.Equal(0.3f, source.volume);
+			engine.Stop();
+			Assert.False(source.isPlaying);
+
+			SoundManager.Instance.Play(SoundManager.SoundType.Effect, "horn", 0.5f);
+			Assert.True(IsPlaying("horn"));
+			Assert.Equal(0.5f, Source("horn").volume);
+		}
+
+		[Fact]
+		public void LoopingControllerKeepsPlayingWhileOneShotsStopAtTheirEnd()
+		{
+			Managers(Clip("engine", 1), Clip("click", 0.5f), Clip("horn", 0.5f));
+			var loop = SoundManager.Instance.Init(SoundManager.SoundType.Effect, "engine", 1, true);
+			var once = SoundManager.Instance.Init(SoundManager.SoundType.Effect, "click", 1, false);
+			var silent = SoundManager.Instance.Init(SoundManager.SoundType.Effect, "no sound");
+			loop.Play();
+			once.Play();
+			silent.Play();
+			SoundManager.Instance.Play(SoundManager.SoundType.Effect, "horn");
+			SoundManager.Instance.Play(SoundManager.SoundType.Effect, "no sound");
+
+			Host.Seconds(0.45f);
+			Assert.True(IsPlaying("click") && IsPlaying("horn"));
+			Host.Seconds(0.1f);
+			Assert.False(IsPlaying("click") || IsPlaying("horn"));
+			Host.Seconds(3);
+			Assert.True(IsPlaying("engine"));
+			Assert.DoesNotContain(SoundManager.Instance.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && s.clip.name != "engine");
+		}
+
+		[Fact]
+		public void RadioPlaysOnSoundThenLoopWhenClosedAndStopsWhenOpened()
+		{
+			Managers(Clip("radio_on", 1), Clip("radio_loop", 2));
+			var pc = Button("Radio", new Vector3(2, 0, 0));
+			Anim(pc.gameObject, "open", 0.5f, "close", 0.5f);
+			var toggle = pc.gameObject.AddComponent<ToggleAnimation>();
+			toggle.AnimatinName1 = "open";
+			toggle.AnimatinName2 = "close";
+			var radio = pc.gameObject.AddComponent<Radio>();
+			radio.onSound = SoundManager.Instance.clips[0];
+			radio.loopSound = SoundManager.Instance.clips[1];
+			Wake(pc);
+			Host.Step();
+
+			Tap(new Vector3(2, 0, 0));      // opened: silent
+			Assert.False(toggle.closed);
+			Assert.False(IsPlaying("radio_on", radio) || IsPlaying("radio_loop", radio));
+
+			Tap(new Vector3(2, 0, 0));      // closed: on-sound, then the loop
+			Assert.True(IsPlaying("radio_on", radio));
+			Assert.False(IsPlaying("radio_loop", radio));
+			Host.Seconds(1.1f);
+			Assert.False(IsPlaying("radio_on", radio));
+			Assert.True(IsPlaying("radio_loop", radio));
+			Host.Seconds(5);
+			Assert.True(IsPlaying("radio_loop", radio));
+
+			Tap(new Vector3(2, 0, 0));      // opened: stops
+			Assert.False(IsPlaying("radio_loop", radio));
+
+			// Opened again during the on-sound: the loop never comes in.
+			Tap(new Vector3(2, 0, 0));
+			Host.Seconds(0.5f);
+			Tap(new Vector3(2, 0, 0));
+			Host.Seconds(2);
+			Assert.False(IsPlaying("radio_on", radio) || IsPlaying("radio_loop", radio));
+		}
+
+		[Fact]
+		public void LightSwitchFlipsItsLightAndSound()
+		{
+			Managers(Clip("switch_on", 0.2f), Clip("switch_off", 0.2f));
+			var go = Obj("Switch", new Vector3(-2, 0, 0));
+			go.layer = LayerMask.NameToLayer("L_PICK");
+			go.AddComponent<BoxCollider2D>();
+			go.AddComponent<PickController>().disableMove = true;
+			var sw = go.AddComponent<LightSwitch>();
+			sw.onSound = SoundManager.Instance.clips[0];
+			sw.offSound = SoundManager.Instance.clips[1];
+			var light = Look(Obj("Light", new Vector3(-2, 2, 0), go.transform));
+			light.gameObject.SetActive(true);
+			light.enabled = false;
+			Wake(go);
+			Host.Step();
+
+			Tap(new Vector3(-2, 0, 0));
+			Assert.True(light.enabled);
+			Assert.True(IsPlaying("switch_on"));
+
+			Host.Seconds(0.5f);
+			Tap(new Vector3(-2, 0, 0));
+			Assert.False(light.enabled);
+			Assert.True(IsPlaying("switch_off"));
+			Assert.False(IsPlaying("switch_on"));
+		}
+	}
+}
