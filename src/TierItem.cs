@@ -58,6 +58,9 @@ namespace Zalmera {
             pc.OnWasAccepted += HandleWasAccepted;
             pc.OnWasRemoved += HandleWasRemoved;
             pc.OnWasDiscarded += HandleWasDiscarded;
+            if (carLifterToggle != null) {
+                carLifterToggle.OnToggled += HandleLifterToggled;
+            }
 
             // On a car, mud sprites are the car's; the side is picked by comparing x with the car,
             // so a wheel right of the car centre uses rightTierMud.
@@ -76,6 +79,15 @@ namespace Zalmera {
             else {
                 mudBase = mud.GetChild(0);
                 mudTriangle = mud.GetChild(1);
+            }
+        }
+
+        private void HandleLifterToggled() {
+            // Only the tyres of the car standing on the lifter follow it.
+            if (GetComponentInParent<ToggleAnimation>() != carLifterToggle) return;
+            EnableChanging(!carLifterToggle.closed);
+            if (isFlat) {
+                CallFlatTireLift(!carLifterToggle.closed);
             }
         }
 

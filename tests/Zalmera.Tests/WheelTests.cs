@@ -1,0 +1,89 @@
+using UnityEngine;
+using Xunit;
+
+namespace Zalmera.Tests
+{
+	public class WheelTests : SceneTest
+	{
+		CarParts p;
+		ToggleAnimation lifter;
+		Container socket;
+		TireGun gun;
+		PumpMachine pump;
+		Animator pumpAnim;
+
+		void Garage()
+		{
+			Managers(Clip("pump"), Clip("tire bottom"));
+			CarManagerWithSlots();
+			Rooms(Scene.Type.Garage, Scene.Type.Road);
+			Floor(-4);
+			lifter = Lifter(new Vector3(-6, -3, 0), new Vector3(0, -1, 0), out socket);
+			p = Car("Car", new Vector3(0, -1, 0), Road());
+
+			var gunPc = Item("TireGun", new Vector3(4, 2, 0));
+			gun = gunPc.gameObject.AddComponent<TireGun>();
+			gun.layerMask = 1 << ScrewLayer;
+			gun.carSocket = socket.transform;
+
+			var pumpPc = Item("Pump", new Vector3(6, 2, 0));
+			pumpAnim = Anim(pumpPc.gameObject, "Start", 1, "Default", 1);
+			pump = pumpPc.gameObject.AddComponent<PumpMachine>();
+			pump.pumpSound = Clip("pump");
+			pump.hose = Obj("Hose", new Vector3(6, 2, 0), pumpPc.transform).transform;
+
+			Wake(lifter); Wake(p.car); Wake(gunPc); Wake(pumpPc);
+			ParkInGarage(p, socket, lifter);
+			Host.Step();
+		}
+
+		// Holds the tire gun on the screw for 1.2 s, then puts it back.
+		void UseGunOn(RimScrew screw)
+		{
+			Press(gun.transform.position);
+			DragTo(screw.transform.position);
+			Host.Seconds(1.2f);
+			DragTo(new Vector3(4, 2, 0));
+			Release();
+		}
+
+		[Fact]
+		public void FlatTireIsUnscrewedTakenOffPumpedAndPutBack()
+		{
+			Garage();
+			var tire = p.leftTire;
+			var screw = tire.GetComponentInChildren<RimScrew>();
+			tire.BecameFlat();
+			Vector3 slotPos = p.leftTireSlot.transform.position;
+
+			Tap(lifter.transform.position);
+			Assert.False(lifter.closed);
+			UseGunOn(screw);
+			Assert.True(screw.unScrewed);
+
+			DragAndDrop(tire.transform.position, new Vector3(4, -2, 0));
+			Host.Seconds(1);
+			Assert.Null(tire.transform.parent);
+			Assert.True(tire.onGround);
+
+			Press(pump.transform.position);
+			DragTo(tire.transform.position);
+			Assert.True(pumpAnim.GetCurrentAnimatorStateInfo(0).IsName("Start"));
+			for (int stage = 3; stage >= 0; stage--)
+			{
+				pump.CallPumpThick();   // the pump animation's event
+				Host.Seconds(0.7f);
+				Assert.Equal(stage, tire.flatCounter);
+			}
+			Assert.False(tire.isFlat);
+			Release();
+
+			DragAndDrop(tire.transform.position, slotPos);
+			Assert.Same(p.leftTireSlot.transform, tire.transform.parent);
+			UseGunOn(screw);
+			Assert.False(screw.unScrewed);
+			Tap(lifter.transform.position);
+			Assert.True(tire.GetComponent<PickController>().disableMove);
+		}
+	}
+}
