@@ -44,5 +44,77 @@ namespace Zalmera.Tests
 			Assert.Same(garageSocket.transform, p.car.transform.parent);
 			Assert.Equal(shown, p.car.Defects.Where(d => d.activeInHierarchy));
 		}
+
+		[Fact]
+		public void ToggleFlipsOnTapAndPlaysOnlyWhileAnimating()
+		{
+			Managers();
+			var toggle = Toggle("Lamp", Vector3.zero);
+			var seen = new System.Collections.Generic.List<bool>();
+			toggle.OnToggled += () => seen.Add(toggle.closed);
+			var anim = Wake(toggle).GetComponent<Animator>();
+			Host.Step();
+
+			Tap(Vector3.zero);
+			Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("Open"));
+			toggle.dontAnimate = true;
+			Tap(Vector3.zero);
+			toggle.HandleMouseDown();
+			Assert.Equal(new[] { false, true, false }, seen);
+			Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("Open"));
+		}
+
+		[Fact]
+		public void PartsAndStickersGoOntoMatchingCarSlotsWithTheirOnCarLook()
+		{
+			Managers();
+			CarManagerWithSlots();
+			Rooms(Scene.Type.Garage, Scene.Type.Road);
+			Floor(-4);
+			Container socket;
+			var lifter = Lifter(new Vector3(-6, -3, 0), new Vector3(0, -1, 0), out socket);
+			var p = Car("Car", new Vector3(0, -1, 0), Road());
+			var spoilerSlot = Slot("SpoilerSlot", new Vector3(-1.8f, -0.2f, 0), TagName.CarSpoiler, p.car.transform);
+			spoilerSlot.GetComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+			var marker = Look(spoilerSlot.gameObject, "no spoiler");
+			marker.enabled = false;
+			spoilerSlot.DoNotAcceptAnything = true;
+			spoilerSlot.gameObject.SetActive(true);
+
+			var spoiler = Item("Spoiler", new Vector3(4, -3.5f, 0));
+			spoiler.targetContainers.Add(spoilerSlot);
+			var part = spoiler.gameObject.AddComponent<CarItem>();
+			part.onCarSprite = MakeSprite("spoiler on car");
+			var sticker = Item("Sticker", new Vector3(6, -3.5f, 0));
+			sticker.targetContainers.Add(p.doorStickerSlot);
+			var look = sticker.gameObject.AddComponent<Sticker>();
+			look.closedStickerSprite = MakeSprite("sticker closed");
+			look.openedStickerSprite = MakeSprite("sticker opened");
+			Wake(lifter); Wake(p.car); Wake(spoiler); Wake(sticker);
+			ParkInGarage(p, socket, lifter);
+			Host.Step();
+
+			Press(spoiler.transform.position);
+			Assert.False(spoilerSlot.DoNotAcceptAnything);
+			Assert.True(marker.enabled);
+			Assert.Same(part.onCarSprite, marker.sprite);
+			DragTo(spoilerSlot.transform.position);
+			Release();
+			Assert.Same(spoilerSlot.transform, spoiler.transform.parent);
+			Assert.Same(part.onCarSprite, spoiler.GetComponent<SpriteRenderer>().sprite);
+			Assert.True(spoilerSlot.DoNotAcceptAnything);
+			Assert.False(marker.enabled);
+
+			DragAndDrop(sticker.transform.position, p.doorStickerSlot.transform.position);
+			Assert.Same(look.closedStickerSprite, p.door.stickerSr.sprite);
+			Tap(p.door.transform.position + new Vector3(0.3f, 0, 0));
+			Assert.True(p.door.open);
+			Assert.Same(p.door.openSprite, p.door.doorSr.sprite);
+			Assert.Same(look.openedStickerSprite, p.door.stickerSr.sprite);
+
+			DragAndDrop(spoilerSlot.transform.position, new Vector3(4, -3, 0));
+			Assert.Null(spoiler.transform.parent);
+			Assert.Equal("Spoiler", spoiler.GetComponent<SpriteRenderer>().sprite.name);
+		}
 	}
 }

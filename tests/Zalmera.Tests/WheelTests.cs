@@ -85,5 +85,30 @@ namespace Zalmera.Tests
 			Tap(lifter.transform.position);
 			Assert.True(tire.GetComponent<PickController>().disableMove);
 		}
+
+		[Fact]
+		public void TireGunWorksOnlyOnOpenLifterAndLooseScrewBlinksUntilTightened()
+		{
+			Garage();
+			var screw = p.leftTire.GetComponentInChildren<RimScrew>();
+			var sign = screw.GetComponentInChildren<SpriteRenderer>();
+
+			UseGunOn(screw);
+			Assert.False(screw.unScrewed);
+
+			Tap(lifter.transform.position);
+			UseGunOn(screw);
+			Assert.True(screw.unScrewed);
+			Assert.Same(screw.greenSprite, sign.sprite);
+			var shown = new System.Collections.Generic.List<bool>();
+			for (int i = 0; i < 4; i++) { shown.Add(sign.enabled); Host.Seconds(0.5f); }
+			Assert.Equal(new[] { shown[0], !shown[0], shown[0], !shown[0] }, shown);
+
+			UseGunOn(screw);
+			Assert.False(screw.unScrewed);
+			Assert.NotSame(screw.greenSprite, sign.sprite);
+			Host.Seconds(1.5f);
+			Assert.False(sign.enabled);
+		}
 	}
 }
