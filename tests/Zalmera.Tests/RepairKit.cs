@@ -6,10 +6,82 @@ namespace Zalmera.Tests
 	/// <summary>The repair tools of the garage, built as the scene holds them.</summary>
 	public abstract partial class SceneTest
 	{
-		/// <summary>A held tool with a particle effect of its own as a child (sprays, cans), as a pickable item.</summary>
+		/// <summary>A car (CarKit's Car) parked in the garage car socket, which sits on the car lifter (a
+		/// ToggleAnimation, 3 units below it), no longer drivable there, as MoveCar parks it. Only the gas
+		/// defect is active; the test turns on the others. The tank cover is drawn above the defect signs.</summary>
+		protected static CarParts GarageCar(Vector3 position)
+		{
+			var lifter = Toggle("CarLifter", position + new Vector3(0, -3, 0));
+			var socket = Slot("GarageCarSocket", position, TagName.CarSlot, lifter.transform);
+			var p = Car("Car", position, null, socket.transform);
+			p.pc.isCar = false;
+			p.gasHole.coverSr.sortingOrder = 30;
+			return p;
+		}
+
+		/// <summary>A funnel made for one funnel slot, drawn above the car and its signs, below the tank cover.</summary>
+		protected static Funnel FunnelTool(string name, Vector3 position, Container slot)
+		{
+			var pc = Item(name, position, null, 25);
+			pc.targetContainers.Add(slot);
+			return pc.gameObject.AddComponent<Funnel>();
+		}
+
+		protected static GasCan GasCanTool(Vector3 position, Transform carSocket)
+		{
+			var can = Tool("Gas can", position).gameObject.AddComponent<GasCan>();
+			can.carSocket = carSocket;
+			can.screen = CheckScreen(can.transform);
+			can.checkedScreen = MakeSprite("checked");
+			return can;
+		}
+
+		protected static OilCan OilCanTool(Vector3 position, Transform carSocket)
+		{
+			var can = Tool("Oil can", position).gameObject.AddComponent<OilCan>();
+			can.carSocket = carSocket;
+			can.screen = CheckScreen(can.transform);
+			can.checkedScreen = MakeSprite("checked");
+			return can;
+		}
+
+		/// <summary>The garage screen that shows a tool's check mark.</summary>
+		static SpriteRenderer CheckScreen(Transform tool)
+		{
+			var screen = Obj(tool.name + " screen", tool.position + new Vector3(0, 10, 0));
+			var sr = screen.AddComponent<SpriteRenderer>();
+			screen.SetActive(true);
+			return sr;
+		}
+
+		/// <summary>A charger with its black and red clips on it, each clip pickable and made for its slot on
+		/// the car.</summary>
+		protected static CarCharger Charger(Vector3 position, Container blackSlot, Container redSlot)
+		{
+			var charger = Item("Charger", position);
+			var black = Item("Black clip", position + new Vector3(-0.6f, 0.8f, 0), charger.transform, 1);
+			black.targetContainers.Add(blackSlot);
+			black.gameObject.AddComponent<ChargerClip>();
+			black.gameObject.SetActive(true);
+			var red = Item("Red clip", position + new Vector3(0.6f, 0.8f, 0), charger.transform, 1);
+			red.targetContainers.Add(redSlot);
+			red.gameObject.AddComponent<ChargerClip>();
+			red.gameObject.SetActive(true);
+			return charger.gameObject.AddComponent<CarCharger>();
+		}
+
+		protected static CarScanner Scanner(Vector3 position, Container socket)
+		{
+			var pc = Item("Scanner", position);
+			pc.targetContainers.Add(socket);
+			return pc.gameObject.AddComponent<CarScanner>();
+		}
+
+		/// <summary>A held tool with a particle effect of its own as a child (sprays, cans), as a pickable item
+		/// drawn above the car.</summary>
 		protected static PickController Tool(string name, Vector3 position)
 		{
-			var tool = Item(name, position);
+			var tool = Item(name, position, null, 25);
 			var effect = Obj(name + " effect", position, tool.transform);
 			effect.AddComponent<ParticleSystem>().playOnAwake = false;
 			effect.SetActive(true);
