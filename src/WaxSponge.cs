@@ -71,9 +71,9 @@ namespace Zalmera
 				{
 					// Position sampled now and compared 0.05 s later in MovingMouse; alreadyCalled
 					// keeps one check pending at a time.
-					oldMousePosition = InputManager.Instance.GetMousePosition;
 					if (!alreadyCalled)
 					{
+						oldMousePosition = InputManager.Instance.GetMousePosition;
 						Invoke("MovingMouse", 0.05f);
 						alreadyCalled = true;
 					}

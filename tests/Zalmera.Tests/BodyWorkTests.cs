@@ -6,6 +6,66 @@ namespace Zalmera.Tests
 	public class BodyWorkTests : SceneTest
 	{
 		[Fact]
+		public void SpongeRubbedOverTheScratchPolishesItAway()
+		{
+			Managers();
+			var p = GarageCar(Vector3.zero);
+			p.scratchDefect.gameObject.SetActive(true);
+			// Under the car's body a hit would name the car (RaycastHit2D.transform): the scratch has a body of its own.
+			p.scratch.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
+			var sponge = Item("Sponge", new Vector3(-4, 2, 0), null, 25).gameObject.AddComponent<WaxSponge>();
+			sponge.carSocket = p.car.transform.parent;
+			sponge.layerMask = 1 << p.scratch.gameObject.layer;
+			sponge.inHandSprite = MakeSprite("sponge in hand");
+			sponge.sound = Clip("rub");
+			sponge.screen = Look(Obj("Screen", new Vector3(0, 10, 0)), "screen");
+			sponge.checkedScreen = MakeSprite("checked");
+			Wake(p.car); Wake(sponge); Wake(sponge.screen);
+			Host.Step();
+			var mark = p.scratchDefect.GetComponent<SpriteRenderer>();
+			Vector3 scratch = p.scratch.transform.position;
+
+			Press(sponge.transform.position);
+			DragTo(scratch);
+			Assert.True(mark.enabled);
+			for (int i = 0; i < 3; i++)
+			{
+				DragTo(scratch + new Vector3(0.2f, 0.1f, 0), 6);
+				DragTo(scratch - new Vector3(0.2f, 0.1f, 0), 6);
+			}
+			Release();
+
+			Assert.True(p.scratchDefect.defectFixed);
+			Assert.False(mark.enabled);
+			Assert.Same(sponge.checkedScreen, sponge.screen.sprite);
+		}
+
+		[Fact]
+		public void SprayPaintsTheCarItIsHeldOverAndStopsOffIt()
+		{
+			Managers();
+			var p = GarageCar(Vector3.zero);
+			var spray = Spray(new Vector3(-5, 2, 0), 2, Color.blue, null);
+			Wake(p.car); Wake(spray);
+			Host.Step();
+			var body = p.car.spritesToPaint[0];
+			var effect = spray.GetComponentInChildren<ParticleSystem>(true);
+
+			Press(spray.transform.position);
+			DragTo(new Vector3(-0.5f, 0.4f, 0));
+			Host.Seconds(1);
+			Assert.True(effect.isPlaying);
+			Assert.InRange(body.color.r, 0f, 0.1f);
+			Assert.InRange(body.color.b, 0.9f, 1f);
+
+			DragTo(new Vector3(-5, 2, 0));
+			Assert.False(effect.isPlaying);
+			Assert.Equal(Vector3.zero, spray.transform.localEulerAngles);
+			Release();
+			Assert.InRange(body.color.b, 0.9f, 1f);
+		}
+
+		[Fact]
 		public void WaxCapClosesAndOpensTheSpongeHolder()
 		{
 			Managers();
