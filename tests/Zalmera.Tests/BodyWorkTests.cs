@@ -9,8 +9,7 @@ namespace Zalmera.Tests
 		public void SpongeRubbedOverTheScratchPolishesItAway()
 		{
 			Managers();
-			var p = GarageCar(Vector3.zero);
-			p.scratchDefect.gameObject.SetActive(true);
+			var p = GarageCar(Vector3.zero, c => c.scratchDefect);
 			// Under the car's body a hit would name the car (RaycastHit2D.transform): the scratch has a body of its own.
 			p.scratch.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
 			var sponge = Item("Sponge", new Vector3(-4, 2, 0), null, 25).gameObject.AddComponent<WaxSponge>();
@@ -20,7 +19,7 @@ namespace Zalmera.Tests
 			sponge.sound = Clip("rub");
 			sponge.screen = Look(Obj("Screen", new Vector3(0, 10, 0)), "screen");
 			sponge.checkedScreen = MakeSprite("checked");
-			Wake(p.car); Wake(sponge); Wake(sponge.screen);
+			Wake(sponge); Wake(sponge.screen);
 			Host.Step();
 			var mark = p.scratchDefect.GetComponent<SpriteRenderer>();
 			Vector3 scratch = p.scratch.transform.position;
@@ -46,7 +45,7 @@ namespace Zalmera.Tests
 			Managers();
 			var p = GarageCar(Vector3.zero);
 			var spray = Spray(new Vector3(-5, 2, 0), 2, Color.blue, null);
-			Wake(p.car); Wake(spray);
+			Wake(spray);
 			Host.Step();
 			var body = p.car.spritesToPaint[0];
 			var effect = spray.GetComponentInChildren<ParticleSystem>(true);

@@ -116,7 +116,7 @@ namespace Zalmera.Tests
 					tireScale = new Vector3(1 + (inAir ? 0 : 0.05f * i), 1 - 0.1f * i, 1),
 					trianglePos = new Vector3(0, -0.3f - 0.02f * i, 0),
 					triangleScale = new Vector3(1, 1 - 0.1f * i, 1),
-					polyOffset = -0.05f * i,
+					polyOffset = -0.185f * i,   // stage 4 = the -0.74 that BecameFlat sets
 				});
 			}
 			return stages;
@@ -135,7 +135,7 @@ namespace Zalmera.Tests
 		}
 
 		/// <summary>A tyre (TierItem) on L_PICK: tyre sprite as child 0, flat triangle, rim slot (OnCarRim,
-		/// closed) holding a rim, one screw (RimScrew on L_SCREW, sign hidden), its own mud, mud group and mud
+		/// closed) holding a fitted rim, one screw (RimScrew on L_SCREW, sign hidden), its own mud, mud group and mud
 		/// area (inactive), five ground and air stages, both colliders and a kinematic body.</summary>
 		protected static TierItem Tire(string name, Vector3 position, Transform parent = null, GameObject rimPrefab = null)
 		{
@@ -147,8 +147,8 @@ namespace Zalmera.Tests
 			triangle.SetActive(true);
 
 			var poly = go.AddComponent<PolygonCollider2D>();
-			poly.SetPath(0, new[] { new Vector2(-0.4f, -0.4f), new Vector2(0.4f, -0.4f), new Vector2(0.4f, 0.4f), new Vector2(-0.4f, 0.4f) });
-			go.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f);
+			poly.SetPath(0, new[] { new Vector2(-0.6f, -0.6f), new Vector2(0.6f, -0.6f), new Vector2(0.6f, 0.6f), new Vector2(-0.6f, 0.6f) });
+			go.AddComponent<BoxCollider2D>().size = new Vector2(1.2f, 1.2f);
 			go.AddComponent<Rigidbody2D>().isKinematic = true;
 			var pc = go.AddComponent<PickController>();
 			pc.isBall = true;
@@ -157,7 +157,11 @@ namespace Zalmera.Tests
 			rimSlot.DoNotAcceptAnything = true;
 			rimSlot.GetComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
 			rimSlot.gameObject.SetActive(true);
-			Rim(name + " Rim", position, rimSlot.transform).gameObject.SetActive(true);
+			// A fitted rim: off the pick layer, its box off (as RimItem leaves it on an OnCarRim slot).
+			var rim = Rim(name + " Rim", position, rimSlot.transform);
+			rim.gameObject.layer = 0;
+			rim.GetComponent<BoxCollider2D>().enabled = false;
+			rim.gameObject.SetActive(true);
 
 			var screw = Obj(name + " Screw", position + new Vector3(0.15f, 0.15f, 0), go.transform);
 			screw.layer = ScrewLayer;
@@ -370,6 +374,31 @@ namespace Zalmera.Tests
 			move.toggleAnimation = door;
 			move.road = road;
 			return move;
+		}
+
+		/// <summary>The garage car lifter: a toggle button at buttonPos whose child is the garage car socket
+		/// (CarSlot container) at socketPos, so what stands in the socket is on the lifter.</summary>
+		protected static ToggleAnimation Lifter(Vector3 buttonPos, Vector3 socketPos, out Container socket)
+		{
+			var lifter = Toggle("CarLifter", buttonPos);
+			socket = Slot("GarageCarSocket", socketPos, TagName.CarSlot, lifter.transform);
+			socket.GetComponent<BoxCollider2D>().enabled = false;
+			socket.gameObject.SetActive(true);
+			return lifter;
+		}
+
+		/// <summary>Parks a car, woken but before its first frame, in the garage socket as MoveCar does on entering the garage (no longer
+		/// drivable, rim slots open), its tyres pointing at the lifter and socket as the scene sets them.</summary>
+		protected static void ParkInGarage(CarParts p, Container socket, ToggleAnimation lifter)
+		{
+			p.pc.isCar = false;
+			socket.Receive(p.pc);
+			foreach (var tire in new[] { p.leftTire, p.rightTire })
+			{
+				tire.carLifterToggle = lifter;
+				tire.carSocket = socket.transform;
+				tire.rimContainer.GetComponent<Container>().DoNotAcceptAnything = false;
+			}
 		}
 
 		/// <summary>Drives a car along the road as a player would: press on the body, move the mouse there

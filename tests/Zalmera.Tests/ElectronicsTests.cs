@@ -10,11 +10,10 @@ namespace Zalmera.Tests
 		{
 			Managers();
 			Floor();
-			var p = GarageCar(Vector3.zero);
-			p.electronicDefect.gameObject.SetActive(true);
+			var p = GarageCar(Vector3.zero, c => c.electronicDefect);
 			var charger = Charger(new Vector3(-4, 2, 0), p.blackClipSlot, p.redClipSlot);
 			var scanner = Scanner(new Vector3(4, 3, 0), p.scannerSocket);
-			Wake(p.car); Wake(charger); Wake(scanner);
+			Wake(charger); Wake(scanner);
 			Host.Step();
 			var light = p.electronicLight.GetComponent<SpriteRenderer>();
 			var black = charger.transform.Find("Black clip");

@@ -9,11 +9,11 @@ namespace Zalmera.Tests
 		Transform socket;
 
 		/// <summary>The car in the garage; the pour spot is 2 right of and 1.5 above a funnel slot.</summary>
-		void Garage()
+		void Garage(bool oil = false)
 		{
 			Managers();
 			Floor();
-			p = GarageCar(Vector3.zero);
+			p = GarageCar(Vector3.zero, oil ? c => c.oilDefect : null);
 			socket = p.car.transform.parent;
 		}
 
@@ -33,18 +33,17 @@ namespace Zalmera.Tests
 		[Fact]
 		public void OpenTankTakesTheFunnelGasCanFillsItOilCanFixesTheOil()
 		{
-			Garage();
-			p.oilDefect.gameObject.SetActive(true);
+			Garage(oil: true);
 			var gasFunnel = FunnelTool("Gas funnel", new Vector3(-4, 2, 0), p.gasFunnelSlot);
 			var oilFunnel = FunnelTool("Oil funnel", new Vector3(-4, 3.5f, 0), p.oilFunnelSlot);
 			var gasCan = GasCanTool(new Vector3(4, 3.5f, 0), socket);
 			var oilCan = OilCanTool(new Vector3(4, 2, 0), socket);
-			Wake(p.car); Wake(gasFunnel); Wake(oilFunnel); Wake(gasCan); Wake(oilCan);
+			Wake(gasFunnel); Wake(oilFunnel); Wake(gasCan); Wake(oilCan);
 			Host.Step();
 
 			Tap(p.gasHole.transform.position);
 			Assert.True(p.gasHole.open);
-			DragAndDrop(gasFunnel.transform.position, p.gasFunnelSlot.transform.position);
+			DragAndDrop(gasFunnel.transform.position + FunnelBody, p.gasFunnelSlot.transform.position + FunnelBody);
 			Assert.Same(p.gasFunnelSlot.transform, gasFunnel.transform.parent);
 			Assert.True(gasFunnel.onCar);
 
@@ -53,7 +52,7 @@ namespace Zalmera.Tests
 			Assert.True(p.gasDefect.gasIsFull);
 			Assert.False(p.gasDefect.GetComponent<SpriteRenderer>().enabled);
 
-			DragAndDrop(oilFunnel.transform.position, p.oilFunnelSlot.transform.position);
+			DragAndDrop(oilFunnel.transform.position + FunnelBody, p.oilFunnelSlot.transform.position + FunnelBody);
 			Hold(oilCan, PourSpot(p.oilFunnelSlot), 1.5f);
 			Assert.True(p.oilDefect.defectFixed);
 			Assert.Same(oilCan.checkedScreen, oilCan.screen.sprite);
@@ -64,17 +63,15 @@ namespace Zalmera.Tests
 		{
 			Garage();
 			var funnel = FunnelTool("Gas funnel", new Vector3(-4, 2, 0), p.gasFunnelSlot);
-			Wake(p.car); Wake(funnel);
+			Wake(funnel);
 			Host.Step();
-			// A funnel left at the tank lies under its cover: it is taken at its left edge.
-			var beside = new Vector3(-0.4f, 0, 0);
 
-			DragAndDrop(funnel.transform.position, p.gasFunnelSlot.transform.position);
+			DragAndDrop(funnel.transform.position + FunnelBody, p.gasFunnelSlot.transform.position + FunnelBody);
 			Assert.NotSame(p.gasFunnelSlot.transform, funnel.transform.parent);
 			Host.Seconds(1);
 
 			Tap(p.gasHole.transform.position);
-			DragAndDrop(funnel.transform.position + beside, p.gasFunnelSlot.transform.position);
+			DragAndDrop(funnel.transform.position + FunnelBody, p.gasFunnelSlot.transform.position + FunnelBody);
 			Assert.Same(p.gasFunnelSlot.transform, funnel.transform.parent);
 			Assert.True(funnel.onCar);
 
@@ -84,7 +81,7 @@ namespace Zalmera.Tests
 			Assert.False(funnel.onCar);
 			Assert.False(p.gasDefect.GetComponent<SpriteRenderer>().enabled);
 			Host.Seconds(1);
-			DragAndDrop(funnel.transform.position + beside, p.gasFunnelSlot.transform.position);
+			DragAndDrop(funnel.transform.position + FunnelBody, p.gasFunnelSlot.transform.position + FunnelBody);
 			Assert.NotSame(p.gasFunnelSlot.transform, funnel.transform.parent);
 		}
 
@@ -94,12 +91,12 @@ namespace Zalmera.Tests
 			Garage();
 			var funnel = FunnelTool("Gas funnel", new Vector3(-4, 2, 0), p.gasFunnelSlot);
 			var can = GasCanTool(new Vector3(4, 3.5f, 0), socket);
-			Wake(p.car); Wake(funnel); Wake(can);
+			Wake(funnel); Wake(can);
 			Host.Step();
 			var gas = p.gasDefect.GetComponent<GasDefectController>();
 			var pour = can.GetComponentInChildren<ParticleSystem>(true);
 			Tap(p.gasHole.transform.position);
-			DragAndDrop(funnel.transform.position, p.gasFunnelSlot.transform.position);
+			DragAndDrop(funnel.transform.position + FunnelBody, p.gasFunnelSlot.transform.position + FunnelBody);
 			Hold(can, PourSpot(p.gasFunnelSlot), 10);
 			Assert.True(gas.isFilled);
 			Host.Seconds(3.5f);

@@ -6,23 +6,31 @@ namespace Zalmera.Tests
 	/// <summary>The repair tools of the garage, built as the scene holds them.</summary>
 	public abstract partial class SceneTest
 	{
-		/// <summary>A car (CarKit's Car) parked in the garage car socket, which sits on the car lifter (a
-		/// ToggleAnimation, 3 units below it), no longer drivable there, as MoveCar parks it. Only the gas
-		/// defect is active; the test turns on the others. The tank cover is drawn above the defect signs.</summary>
-		protected static CarParts GarageCar(Vector3 position)
+		/// <summary>A car (CarKit's Car) woken and parked in the garage socket on the car lifter (3 units below),
+		/// with the given random defect turned on (the gas defect is always there). Call after Managers.</summary>
+		protected static CarParts GarageCar(Vector3 position, System.Func<CarParts, CarDefect> defect = null)
 		{
-			var lifter = Toggle("CarLifter", position + new Vector3(0, -3, 0));
-			var socket = Slot("GarageCarSocket", position, TagName.CarSlot, lifter.transform);
-			var p = Car("Car", position, null, socket.transform);
-			p.pc.isCar = false;
-			p.gasHole.coverSr.sortingOrder = 30;
+			Container socket;
+			var lifter = Lifter(position + new Vector3(0, -3, 0), position, out socket);
+			var p = Car("Car", position, null);
+			if (defect != null)
+				defect(p).gameObject.SetActive(true);
+			Wake(socket);
+			Wake(p.car);
+			ParkInGarage(p, socket, lifter);
 			return p;
 		}
 
-		/// <summary>A funnel made for one funnel slot, drawn above the car and its signs, below the tank cover.</summary>
+		protected static readonly Vector3 FunnelBody = new Vector3(0, 0.5f, 0);
+
+		/// <summary>A funnel made for one funnel slot, drawn above the car. Its pivot is the spout; its body, where
+		/// it is taken, is FunnelBody above it, clear of the tank cover when it stands in the tank.</summary>
 		protected static Funnel FunnelTool(string name, Vector3 position, Container slot)
 		{
 			var pc = Item(name, position, null, 25);
+			var box = pc.GetComponent<BoxCollider2D>();
+			box.size = new Vector2(0.6f, 0.6f);
+			box.offset = FunnelBody;
 			pc.targetContainers.Add(slot);
 			return pc.gameObject.AddComponent<Funnel>();
 		}
