@@ -166,6 +166,8 @@ namespace Zalmera.Tests
 			var screw = Obj(name + " Screw", position + new Vector3(0.15f, 0.15f, 0), go.transform);
 			screw.layer = ScrewLayer;
 			screw.AddComponent<BoxCollider2D>().size = new Vector2(0.2f, 0.2f);
+			// Its own body, so a ray names the screw and not the tyre (RaycastHit2D.transform).
+			screw.AddComponent<Rigidbody2D>().isKinematic = true;
 			var screwSign = Obj(name + " ScrewSign", screw.transform.position, screw.transform);
 			Look(screwSign, "screw red", 6).enabled = false;
 			screwSign.SetActive(true);

@@ -37,6 +37,8 @@ namespace Zalmera.Tests
 			var area = Obj("Mud area", position, go.transform);
 			area.layer = LayerMask.NameToLayer("L_MUDAREA");
 			area.AddComponent<BoxCollider2D>().size = new Vector2(4, 2);
+			// Mud colliders have bodies of their own, so a ray names them and not the car.
+			area.AddComponent<Rigidbody2D>().isKinematic = true;
 			area.AddComponent<MudArea>();
 
 			var dirt = Obj("Dirt", position, go.transform);
@@ -47,6 +49,7 @@ namespace Zalmera.Tests
 				var half = Obj(side == 0 ? "Mud left" : "Mud right", position + new Vector3(side == 0 ? -1 : 1, 0, 0), dirt.transform);
 				half.layer = LayerMask.NameToLayer("L_MUD");
 				half.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
+				half.AddComponent<Rigidbody2D>().isKinematic = true;
 				var mgc = half.AddComponent<MudGroupController>();
 				mgc.mudGroups = new List<Transform>();
 				dc.mudGroupControllers.Add(mgc);
