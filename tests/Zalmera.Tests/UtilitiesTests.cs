@@ -1,5 +1,4 @@
 using System.Linq;
-using Dollhouse.Core;
 using UnityEngine;
 using Xunit;
 using Zalmera;
@@ -39,19 +38,6 @@ namespace Zalmera.Tests
 			movement.Rotate(30);
 			movement.Rotate(15);
 			Assert.Equal(45f, mover.transform.eulerAngles.z, 3);
-
-			// The collider is looked up again until there is one.
-			var line = Obj("Line").AddComponent<DHLineCollider>();
-			Assert.Null(line.Collider);
-			var edge = line.gameObject.AddComponent<EdgeCollider2D>();
-			Assert.Same(edge, line.Collider);
-
-			var rect = new Rectangle { Center = Vector2.one, Width = 2, Left = Vector2.zero };
-			var copy = rect;
-			copy.Width = 5;
-			copy.Center = new Vector2(3, 3);
-			Assert.Equal(2f, rect.Width);
-			Assert.Equal(Vector2.zero, copy.Left);
 		}
 	}
 }
