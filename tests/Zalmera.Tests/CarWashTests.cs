@@ -31,6 +31,8 @@ namespace Zalmera.Tests
 			var socket = Slot("Wash socket", Vector3.zero, TagName.CarSlot, root.transform).transform;
 			car = WashCar(Vector3.zero, socket, dirty);
 			wash = car.GetComponent<WashController>();
+			car.withoutEngingeSound = Clip("drive");   // the car's road sound and smoke
+			car.carSmoke = Particles(Obj("Smoke", Vector3.zero, car.transform));
 
 			var soapGo = Obj("Soap machine", new Vector3(-7, 3, 0), root.transform);
 			soapMachine = soapGo.AddComponent<SoapMachine>();
@@ -229,6 +231,42 @@ namespace Zalmera.Tests
 			Assert.True(splash.isPlaying);
 			Assert.True(car.dirtDefect.gameObject.activeSelf);
 			Assert.Equal(0, car.GetComponent<WashController>().washingStageCount);
+		}
+
+		[Theory]
+		[InlineData(0, false, false, false)]
+		[InlineData(1, true, false, false)]
+		[InlineData(3, false, true, false)]   // soap, sprinkle, scrub: the scrubber leaves the water on
+		[InlineData(5, false, false, true)]
+		public void CarBackInTheWashRoomGetsTheLookItsLastStageLeft(int stage, bool soap, bool water, bool sparkles)
+		{
+			Station(dirty: false);
+			var socket = car.transform.parent.GetComponent<Container>();
+			car.scrubberAnimationName = "Start3";
+			wash.washingStageCount = stage;
+			var road = Road();
+			var door = Toggle("Car wash door", new Vector3(26, 7, 0));
+			var entrance = CarSlotOnRoad("Car wash entrance", new Vector3(26, 4, 0), Scene.Type.CarWashRoom, door, road, socket);
+			Wake(door); Wake(entrance);
+			Host.Step();
+			// Out on the road and driven into the car wash entrance, as CarTest leaves it.
+			entrance.GetComponentInChildren<Container>().Receive(car.GetComponent<PickController>());
+			// It left the wash showing every effect; the look it comes back with is its stage's alone.
+			foreach (var ps in car.GetComponentsInChildren<ParticleSystem>())
+				ps.Play();
+			Host.Seconds(1);
+
+			ScreenManager.Instance.GoToScene(Scene.Type.CarWashRoom, 0.5f);
+			Assert.Same(socket.transform, car.transform.parent);
+			Assert.Equal(soap, car.soapIsOn);
+			Assert.Equal(soap, Playing(car.soapEffects));
+			Assert.Equal(water, Playing(car.waterEffects));
+			Assert.Equal(sparkles, Playing(car.sparkleEffects));
+
+			Host.Seconds(31, 0.1f);   // the water and the sparkles end on the machines' timers
+			Assert.False(Playing(car.waterEffects));
+			Assert.False(Playing(car.sparkleEffects));
+			Assert.Equal(soap, Playing(car.soapEffects));
 		}
 	}
 }

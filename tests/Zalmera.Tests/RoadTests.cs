@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -168,6 +169,119 @@ namespace Zalmera.Tests
 			Host.Seconds(4.5f);   // the pieces fade out and the broken item goes
 			Assert.True(high == null);
 			Assert.False(low == null);
+		}
+
+		[Fact]
+		public void EachRoadVisitRegeneratesTheObstaclesAndPutsTheNextInOneSlot()
+		{
+			Managers();
+			var rooms = Rooms(Scene.Type.MainMenu, Scene.Type.Road);   // the road shown around x 100
+			var prefabs = Obj("Prefabs");   // stays inactive, as prefab assets are
+			var prefab = Obj("Pothole obstacle", Vector3.zero, prefabs.transform);
+			var hole = Item("Pothole", Vector3.zero, prefab.transform);
+			hole.disableMove = true;
+			var holes = hole.gameObject.AddComponent<HoleController>();
+			for (int i = 1; i <= 3; i++)
+				holes.smallerSprites.Add(MakeSprite("hole " + i));
+			ShowChildren(prefabs.transform);
+			var root = Obj("Road obstacles", new Vector3(100, -2, 0));
+			var obstacles = root.AddComponent<Obstacles>();
+			for (int i = 0; i < 3; i++)
+			{
+				var holder = Obj("Obstacle " + i, new Vector3(100, -20, 0), root.transform);   // parked out of view
+				holder.AddComponent<GenerateObstacle>().prefabToGenerate = prefab;
+				obstacles.obstacles.Add(holder);
+				obstacles.slots.Add(Obj("Slot " + i, new Vector3(95 + 5 * i, -2, 0), root.transform).transform);
+			}
+			ShowChildren(root.transform);
+			Wake(root);
+			Host.Step();
+
+			for (int visit = 0; visit < 3; visit++)
+			{
+				rooms.GoToScene(Scene.Type.Road, 0.5f);
+				Host.Step();
+				var open = obstacles.slots.Where(s => s.gameObject.activeSelf).ToList();
+				Assert.Single(open);
+				Assert.Same(obstacles.obstacles[visit].transform, open[0].GetChild(0));
+				// Each holder has one fresh obstacle, also the one cleared on the last visit.
+				Assert.All(obstacles.obstacles, o => Assert.Equal("Pothole", o.GetComponentInChildren<SpriteRenderer>().sprite.name));
+				Assert.All(obstacles.obstacles, o => Assert.Equal(1, o.transform.childCount));
+				Assert.All(obstacles.obstacles.Where(o => o.transform.parent == root.transform),
+					o => Assert.Equal(new Vector3(100, -20, 0), o.transform.position));
+
+				for (int tap = 0; tap < 4; tap++)
+					Tap(open[0].position);
+				Host.Step();
+				Assert.Equal(0, obstacles.obstacles[visit].transform.childCount);
+				rooms.GoToScene(Scene.Type.MainMenu, 0.5f);
+			}
+		}
+
+		[Fact]
+		public void RoadItemDraggedStaysOnTheRoadFacesItsWayAndScrollsTheViewAtTheScreenEdge()
+		{
+			Managers();
+			Rooms(Scene.Type.Road);   // the room from -40 to 40, the view centred on 0
+			var road = Obj("Road", Vector3.zero).AddComponent<PolygonCollider2D>();
+			road.isTrigger = true;
+			road.SetPath(0, new[] { new Vector2(-40, -4), new Vector2(40, -4), new Vector2(40, 2), new Vector2(-40, 2) });
+			var bike = Item("Motorbike", new Vector3(0, -2, 0));
+			bike.isCar = true;   // it moves itself, as cars do
+			bike.RigidbodyObj.drag = 5;
+			Look(Obj("Motorbike look", bike.transform.position, bike.transform));
+			var item = bike.gameObject.AddComponent<RoadItem>();
+			item.road = road;
+			item.minScaleDifference = 0.2f;
+			ShowChildren(bike.transform);
+			Wake(road); Wake(bike);
+			Host.Step();
+
+			Press(bike.transform.position);
+			DragTo(new Vector3(4, -1, 0), 30);
+			Host.Frames(60);
+			Assert.Equal(4, bike.transform.position.x, 1);
+			Assert.Equal(-1, bike.transform.position.y, 1);
+			Assert.True(bike.transform.localScale.x < 0);   // faces right while moving right
+
+			DragTo(new Vector3(-2, 5, 0), 30);   // above the road: it slides along the edge
+			Host.Frames(60);
+			Assert.Equal(-2, bike.transform.position.x, 1);
+			Assert.InRange(bike.transform.position.y, 1.5f, 2);
+			Assert.True(bike.transform.localScale.x > 0);
+
+			Host.SetMousePosition(new Vector3(50, 300, 0));   // the finger at the left edge
+			Host.Seconds(1);
+			Assert.InRange(camera.transform.position.x, -11, -9);   // 10 units a second
+			Assert.True(bike.transform.position.x < -12);
+
+			DragTo(new Vector3(camera.transform.position.x + 6, -1, 0), 10);
+			float x = bike.transform.position.x;
+			Release();   // while moving right: thrown on, it rolls to a stop on the road
+			Host.Seconds(3);
+			Assert.True(bike.transform.position.x > x + 0.5f);
+			Assert.Equal(0, bike.RigidbodyObj.velocity.x, 1);
+			Assert.True(road.OverlapPoint(bike.transform.position));
+		}
+
+		[Fact]
+		public void DroppedThingFadesAwayItsDelayAfterItLastLanded()
+		{
+			Managers();
+			Floor(-4);
+			var can = Item("Empty can", new Vector3(0, -3.5f, 0));
+			can.gameObject.AddComponent<OnGroundFadeOut>().fadeDelay = 3;
+			Wake(can);
+			Host.Step();
+
+			DragAndDrop(can.transform.position, new Vector3(0, 2, 0));   // lands about 1.1 s later
+			Host.Seconds(2);
+			Assert.False(can == null);
+			DragAndDrop(can.transform.position, new Vector3(1, -1, 0));   // lands again before the first count ends
+			Host.Seconds(2.5f);
+			Assert.False(can == null);   // past the first landing's 3 s: the second landing restarted it
+			Host.Seconds(2);
+			Assert.True(can == null);
 		}
 	}
 }
