@@ -59,29 +59,11 @@ namespace Zalmera
         }
 
         /// <summary>
-        /// Takes the charger off the car through its container and puts it back where it started:
-        /// into the container it started in, if it started in one.
+        /// Takes the charger off the car and puts it back where it started.
         /// </summary>
         public void ResetObject()
         {
-            if (transform.parent != startParent)
-            {
-                if (transform.parent != null && transform.parent.GetComponent<Container>() != null)
-                {
-                    transform.parent.GetComponent<Container>().Discard(pc);
-                }
-
-                if (startParent != null && startParent.GetComponent<Container>() != null)
-                {
-                    startParent.GetComponent<Container>().Receive(pc);
-                }
-                else
-                {
-                    transform.SetParent(startParent);
-                }
-            }
-
-            transform.localPosition = startPos;
+            ChargerClip.PutBack(pc, startParent, startPos);
         }
     }
 }

@@ -19,12 +19,18 @@ namespace Zalmera
             startPos = transform.localPosition;
         }
 
-        /// <summary>
-        /// Takes the clip off the car through its container and puts it back where it started:
-        /// into the container it started in, if it started in one.
-        /// </summary>
         public void ResetObject()
         {
+            PutBack(pc, startParent, startPos);
+        }
+
+        /// <summary>
+        /// Takes the object off the car through its container and puts it back where it started:
+        /// into the container it started in, if it started in one. The charger does the same.
+        /// </summary>
+        internal static void PutBack(PickController pc, Transform startParent, Vector3 startPos)
+        {
+            Transform transform = pc.transform;
             if (transform.parent != startParent)
             {
                 if (transform.parent != null && transform.parent.GetComponent<Container>() != null)
