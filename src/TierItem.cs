@@ -144,6 +144,8 @@ namespace Zalmera {
             // Sponge, right hand and trolley socket do not move mud; the cast to int compares the
             // same enum values as the other checks.
             if ((int)con.tagName == (int)TagName.Sponge || con.tagName == TagName.CharHandR || con.tagName == TagName.TrolleySocket) return;
+            // A full tyre put back on a car that has no flat tyre left repairs its flat wheels.
+            if (GetComponentInParent<CarTest>().flatWheels.gameObject.activeSelf && !Array.Exists(GetComponentInParent<CarTest>().GetComponentsInChildren<TierItem>(), t => t.isFlat)) ChangeTire();
 
             // Dirty wheel going onto a car whose dirt defect is showing: its mud is hidden here
             // and copied onto the car's wheel mud at the same position and scale, so later stage
@@ -249,12 +251,10 @@ namespace Zalmera {
         }
 
         private void ChangeTire() {
-            onCarRim.tierSr.sprite = tierSprite;
-            onCarRim.rimSr.sprite = rimSprite;
-            onCarRim.transform.GetComponentInParent<CarTest>().flatWheels.DefectFixed();
-            if (carScanner.defects.Contains(onCarRim.transform.GetComponentInParent<CarTest>().flatWheels)) {
+            GetComponentInParent<CarTest>().flatWheels.DefectFixed();
+            if (carScanner.defects.Contains(GetComponentInParent<CarTest>().flatWheels)) {
                 screen.sprite = checkedScreen;
-                carScanner.defects.Remove(onCarRim.transform.GetComponentInParent<CarTest>().flatWheels);
+                carScanner.defects.Remove(GetComponentInParent<CarTest>().flatWheels);
             }
             print("play sound");
             alreadyCalled = false;
@@ -409,12 +409,13 @@ namespace Zalmera {
             mudTriangle.localScale = newTire.triangleScale;
 
             // At stage 0 the tire is full: no longer flat, not counted as on the ground, and round
-            // again for PickController.
+            // again for PickController; on a car it repairs the flat wheels.
             if (flatCounter == 0) {
                 isFlat = false;
                 if (onGround) { onGround = false; }
                 pc.CalculatePolyCollBasePoint();
                 pc.isBall = true;
+                if (GetComponentInParent<CarTest>() != null) ChangeTire();
             }
         }
 

@@ -54,6 +54,15 @@ namespace Zalmera.Tests
 			var tire = p.leftTire;
 			var screw = tire.GetComponentInChildren<RimScrew>();
 			tire.BecameFlat();
+			p.flatWheels.gameObject.SetActive(true);   // as the nails leave the car
+			var scanner = Scanner(new Vector3(-4, 3, 0), p.scannerSocket);
+			tire.carScanner = scanner;
+			tire.screen = Look(Obj("Screen", new Vector3(0, 10, 0)), "screen");
+			tire.checkedScreen = MakeSprite("checked");
+			Wake(scanner); Wake(tire.screen);
+			Host.Step();
+			DragAndDrop(scanner.transform.position, p.scannerSocket.transform.position);
+			Assert.Contains(p.flatWheels, scanner.defects);
 			Vector3 slotPos = p.leftTireSlot.transform.position;
 
 			Tap(lifter.transform.position);
@@ -80,6 +89,9 @@ namespace Zalmera.Tests
 
 			DragAndDrop(tire.transform.position, slotPos);
 			Assert.Same(p.leftTireSlot.transform, tire.transform.parent);
+			Assert.True(p.flatWheels.defectFixed);
+			Assert.DoesNotContain(p.flatWheels, scanner.defects);
+			Assert.Same(tire.checkedScreen, tire.screen.sprite);
 			UseGunOn(screw);
 			Assert.False(screw.unScrewed);
 			Tap(lifter.transform.position);
