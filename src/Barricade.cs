@@ -15,8 +15,12 @@ public class Barricade : MonoBehaviour
 		anim = GetComponent<Animator>();
 		StartBlinking();
 		cardContainer = GetComponentInChildren<Container>();
-		cardContainer.OnReceivedObject += pc => OpenBarricade();
+		cardContainer.OnReceivedObject += HandleReceivedObject;
 		isClosed = true;
+	}
+
+	void HandleReceivedObject(PickController pc) {
+		OpenBarricade();
 	}
 
 	public void OpenBarricade() {
@@ -45,6 +49,7 @@ public class Barricade : MonoBehaviour
 	public void CloseBarricade() {
 		anim.Play("Close");
 		isClosed = true;
+		cardContainer.DoNotAcceptAnything = false;
 		StartBlinking();
 	}
 

@@ -17,9 +17,14 @@ namespace Zalmera.Tests
 			barricade.onRoadCars = roadCars.transform;
 			barricade.arrowSr = Look(Obj("Arrow", go.transform.position, go.transform));
 			var reader = Slot("Card reader", new Vector3(5, -2, 0), TagName.Card, go.transform);
-			var card = Item("Pass card", new Vector3(-4, -3, 0));
-			card.targetContainers.Add(reader);
-			card.gameObject.AddComponent<PassCard>();
+			PickController Card()
+			{
+				var pc = Item("Pass card", new Vector3(-4, -3, 0));
+				pc.targetContainers.Add(reader);
+				pc.gameObject.AddComponent<PassCard>();
+				return pc;
+			}
+			var card = Card();
 			var car = WashCar(new Vector3(3, -1, 0), roadCars.transform);   // a car waiting under the barricade
 			ShowChildren(go.transform);
 			Wake(go); Wake(card); Wake(car);
@@ -40,6 +45,12 @@ namespace Zalmera.Tests
 			Host.Seconds(5);
 			Assert.True(barricade.isClosed);
 			Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("Close"));
+
+			var second = Wake(Card());
+			Host.Step();
+			DragAndDrop(second.transform.position, reader.transform.position);
+			Assert.Same(reader.transform, second.transform.parent);
+			Assert.False(barricade.isClosed);
 		}
 
 		[Fact]
