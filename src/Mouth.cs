@@ -69,6 +69,7 @@ public class Mouth : MonoBehaviour
 	public void StopGum() {
 		// Cancels any pending growth so the pop sound is not played twice.
 		StopAllCoroutines();
+		Destroy(gumBubble);
 		SoundManager.Instance.Play(SoundManager.SoundType.Effect, popSound ? popSound.name : "no sound");
 		ac.Stop();
 		isChewing = false;

@@ -159,12 +159,14 @@ namespace Zalmera.Tests
 			Assert.False(mouth.isChewing);
 			Assert.Empty(head.GetComponentsInChildren<GumBubble>());
 
-			// Taken out while chewing, it stops at once.
+			// Taken out mid-blow, it stops at once and its bubble goes.
 			DragAndDrop(new Vector3(0, 3, 0), new Vector3(3, 3, 0));
 			DragAndDrop(new Vector3(3, 3, 0), new Vector3(0, 3, 0));
+			Host.Seconds(1.7f);
 			Assert.True(mouth.isChewing);
 			DragAndDrop(new Vector3(0, 3, 0), new Vector3(3, 3, 0));
 			Assert.False(mouth.isChewing);
+			Assert.Empty(head.GetComponentsInChildren<GumBubble>());
 		}
 	}
 }
