@@ -89,13 +89,14 @@ namespace Zalmera
         void Awake()
         {
             RememberHomeSorting();
+            // In Awake, before any Start (ClothSetup.Wear) can switch the collider off.
+            if (PolyColliderObj != null)
+                CalculatePolyCollBasePoint();
         }
 
         void Start()
         {
             RememberHomeSorting();
-            if (PolyColliderObj != null)
-                CalculatePolyCollBasePoint();
         }
 
         /// <summary>

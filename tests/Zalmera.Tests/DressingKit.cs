@@ -7,7 +7,7 @@ namespace Zalmera.Tests
 	{
 		/// <summary>
 		/// A pickable character 3 units tall centred on position, with an outfit slot (Clothing, tag CharOutfit)
-		/// half a unit above its centre and a feet slot (Feet, tag CharFeet) at its bottom.
+		/// 0.7 above its centre and a feet slot (Feet, tag CharFeet) at its bottom.
 		/// </summary>
 		protected static CharController Character(string name, CharController.CharacterType type, Vector3 position)
 		{
@@ -21,7 +21,7 @@ namespace Zalmera.Tests
 			var character = go.AddComponent<CharController>();
 			character.CharType = type;
 
-			var outfitSlot = Slot("Outfit slot", position + new Vector3(0, 0.5f, 0), TagName.CharOutfit, go.transform);
+			var outfitSlot = Slot("Outfit slot", position + new Vector3(0, 0.7f, 0), TagName.CharOutfit, go.transform);
 			outfitSlot.GetComponent<BoxCollider2D>().isTrigger = true;
 			// A new outfit goes onto the worn one, and Clothing swaps them.
 			outfitSlot.AcceptMultipleObj = true;
