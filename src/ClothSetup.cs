@@ -20,30 +20,25 @@ namespace Zalmera
 		public GameObject hanged;
 
 		/// <summary>
-		/// Where the outfit sits in the wearer's slot for a character type; a type not listed
-		/// sits at the slot's origin.
-		/// </summary>
-		public TypePlacement[] placements = new TypePlacement[0];
-		/// <summary>
 		/// Local z taken when the outfit is put on, in front of or behind the worn shoes.
 		/// </summary>
 		public float shoeZPosition;
 
 		public void StandingSetup(int sortingOrder, CharController.CharacterType type)
 		{
-			Wear(type);
+			Wear();
 			ShowPose(standing, sortingOrder);
 		}
 
 		public void SittingSetup(int sortingOrder, CharController character)
 		{
-			Wear(character.CharType);
+			Wear();
 			ShowPose(sitting, sortingOrder);
 		}
 
 		public void SleepingSetup(int sortingOrder, CharController character)
 		{
-			Wear(character.CharType);
+			Wear();
 			ShowPose(sleeping, sortingOrder);
 		}
 
@@ -75,14 +70,8 @@ namespace Zalmera
 		/// Worn clothes are not picked off a character (a dummy re-enables the collider itself);
 		/// a new outfit dropped on the wearer swaps them. The scale is left to Clothing.
 		/// </summary>
-		void Wear(CharController.CharacterType type)
+		void Wear()
 		{
-			var position = Vector3.zero;
-			foreach (var item in placements) {
-				if (item.type == type)
-					position = item.position;
-			}
-			transform.localPosition = new Vector3(position.x, position.y, transform.localPosition.z);
 			GetComponent<BoxCollider2D>().enabled = false;
 		}
 
@@ -98,13 +87,6 @@ namespace Zalmera
 			foreach (var sr in GetComponentsInChildren<SpriteRenderer>(true)) {
 				sr.sortingOrder = sortingOrder;
 			}
-		}
-
-		[System.Serializable]
-		public class TypePlacement
-		{
-			public CharController.CharacterType type;
-			public Vector3 position;
 		}
 	}
 }
