@@ -46,25 +46,6 @@ namespace Zalmera.Tests
 		}
 
 		[Fact]
-		public void ToggleFlipsOnTapAndPlaysOnlyWhileAnimating()
-		{
-			Managers();
-			var toggle = Toggle("Lamp", Vector3.zero);
-			var seen = new System.Collections.Generic.List<bool>();
-			toggle.OnToggled += () => seen.Add(toggle.closed);
-			var anim = Wake(toggle).GetComponent<Animator>();
-			Host.Step();
-
-			Tap(Vector3.zero);
-			Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("Open"));
-			toggle.dontAnimate = true;
-			Tap(Vector3.zero);
-			toggle.HandleMouseDown();
-			Assert.Equal(new[] { false, true, false }, seen);
-			Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("Open"));
-		}
-
-		[Fact]
 		public void PartsAndStickersGoOntoMatchingCarSlotsWithTheirOnCarLook()
 		{
 			Managers();

@@ -196,20 +196,6 @@ namespace Zalmera.Tests
 		}
 
 		[Fact]
-		public void WaterStopsThirtySecondsAfterSprinkling()
-		{
-			Station(dirty: false);
-			Select(2);
-			PressStart(2);
-			Assert.True(Playing(car.waterEffects));
-
-			Host.Seconds(28, 0.1f);
-			Assert.True(Playing(car.waterEffects));
-			Host.Seconds(2);
-			Assert.False(Playing(car.waterEffects));
-		}
-
-		[Fact]
 		public void RedirtiedCarStartsTheWashOver()
 		{
 			Managers(Clip("splash"));

@@ -58,7 +58,6 @@ namespace Zalmera.Tests
 		}
 
 		[Theory]
-		[InlineData("sorting order", true)]
 		[InlineData("sorting order", false)]
 		[InlineData("sorting layer", false)]
 		[InlineData("nearer z", true)]

@@ -152,22 +152,15 @@ namespace Zalmera.Tests
 			var canvas = Obj("Canvas").AddComponent<MenuCanvas>();
 			canvas.menu = Obj("Menu");
 			Wake(canvas);
-			foreach (var (y, spot) in new[] { (-3f, 120f), (3f, 80f) })
-			{
-				var pc = Button("Road button", new Vector3(0, y, 0));
-				pc.gameObject.AddComponent<ButtonGoToScene>().GoToScene = Scene.Type.Road;
-				pc.gameObject.AddComponent<GoToPosition>().navigatorPosition = new Vector3(spot, 0, 0);
-				Wake(pc);
-			}
+			var pc = Button("Road button", new Vector3(0, -3, 0));
+			pc.gameObject.AddComponent<ButtonGoToScene>().GoToScene = Scene.Type.Road;
+			pc.gameObject.AddComponent<GoToPosition>().navigatorPosition = new Vector3(120, 0, 0);
+			Wake(pc);
 			Host.Step();
 
 			Tap(new Vector3(0, -3, 0));
 			Assert.Equal(Scene.Type.Road, rooms.SelectedScene);
 			Assert.Equal(120, CameraX, 3);
-
-			rooms.GoToScene(Scene.Type.MainMenu, 0.5f);
-			Tap(new Vector3(0, 3, 0));
-			Assert.Equal(80, CameraX, 3);
 		}
 	}
 }

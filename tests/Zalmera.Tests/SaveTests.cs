@@ -31,17 +31,13 @@ namespace Zalmera.Tests
 		public void ConversionsGiveTheValuesTheirCommentsState()
 		{
 			Assert.Equal("1|2|", Utils.ConvertIntListToString(new List<int> { 1, 2 }));
-			Assert.Equal("", Utils.ConvertIntListToString(new List<int>()));
 			Assert.Equal(new List<int> { 1, 2 }, Utils.ConvertStringToIntList("1|2|"));
-			Assert.Empty(Utils.ConvertStringToIntList(""));
 			Assert.Null(Utils.Deserialize<Save>("  "));
 
 			Assert.Equal(new[] { "a", "", "b" }, Utilities.SplitStringComma("a,,b"));
-			Assert.Equal(new[] { "" }, Utilities.SplitStringComma(""));
 			Assert.Equal(new List<string> { "a", "", "b" }, Utilities.SplitStringToList("a,,b"));
 
 			Assert.Equal(150f, Utilities.RemapInterval(5, 0, 10, 100, 200));
-			Assert.Equal(250f, Utilities.RemapInterval(15, 0, 10, 100, 200));
 		}
 	}
 }

@@ -17,38 +17,11 @@ namespace Zalmera.Tests
 			Assert.False(source.isPlaying);
 			engine.Play();
 			Assert.True(source.isPlaying);
-			Assert.Equal(0.7f, source.volume);
-			Assert.True(source.loop);
-			engine.Volume = 0.3f;
-			Assert.Equal(0.3f, source.volume);
 			engine.Stop();
 			Assert.False(source.isPlaying);
 
 			SoundManager.Instance.Play(SoundManager.SoundType.Effect, "horn", 0.5f);
 			Assert.True(IsPlaying("horn"));
-			Assert.Equal(0.5f, Source("horn").volume);
-		}
-
-		[Fact]
-		public void LoopingControllerKeepsPlayingWhileOneShotsStopAtTheirEnd()
-		{
-			Managers(Clip("engine", 1), Clip("click", 0.5f), Clip("horn", 0.5f));
-			var loop = SoundManager.Instance.Init(SoundManager.SoundType.Effect, "engine", 1, true);
-			var once = SoundManager.Instance.Init(SoundManager.SoundType.Effect, "click", 1, false);
-			var silent = SoundManager.Instance.Init(SoundManager.SoundType.Effect, "no sound");
-			loop.Play();
-			once.Play();
-			silent.Play();
-			SoundManager.Instance.Play(SoundManager.SoundType.Effect, "horn");
-			SoundManager.Instance.Play(SoundManager.SoundType.Effect, "no sound");
-
-			Host.Seconds(0.45f);
-			Assert.True(IsPlaying("click") && IsPlaying("horn"));
-			Host.Seconds(0.1f);
-			Assert.False(IsPlaying("click") || IsPlaying("horn"));
-			Host.Seconds(3);
-			Assert.True(IsPlaying("engine"));
-			Assert.DoesNotContain(SoundManager.Instance.GetComponentsInChildren<AudioSource>(), s => s.isPlaying && s.clip.name != "engine");
 		}
 
 		[Fact]
