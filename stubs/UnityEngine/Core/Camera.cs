@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         internal static readonly List<Camera> s_All = new List<Camera>();
 
-        bool m_Orthographic = true;
         float m_OrthographicSize = 5f;
         float m_Aspect = -1f; // below 0: the screen's
 
@@ -25,7 +24,6 @@ namespace UnityEngine
             }
         }
 
-        public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
         public float aspect { get { return m_Aspect >= 0f ? m_Aspect : (float)Screen.width / Screen.height; } set { m_Aspect = value; } }
         public int pixelWidth { get { return Screen.width; } }

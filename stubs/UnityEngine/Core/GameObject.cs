@@ -11,8 +11,6 @@ namespace UnityEngine
         [NonSerialized] Transform m_Transform;
         [NonSerialized] int m_Layer;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             m_Name = name;
@@ -20,13 +18,7 @@ namespace UnityEngine
             m_Transform = (Transform)AddComponentRaw(typeof(Transform));
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         public Transform transform { get { return m_Transform; } }
-        public GameObject gameObject { get { return this; } }
         public int layer { get { return m_Layer; } set { m_Layer = value; } }
 
         public bool activeSelf { get { return m_ActiveSelf; } }
@@ -97,14 +89,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (Component c in m_Components)
-                if (type.IsInstanceOfType(c)) list.Add(c);
-            return list.ToArray();
-        }
-
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
         // Depth first: this object, then each child's subtree in order; inactive objects only with includeInactive.
@@ -150,19 +134,6 @@ namespace UnityEngine
                 if (found != null) return found;
             }
             return default(T);
-        }
-
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            var list = new List<T>();
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                list.AddRange(t.gameObject.GetComponents<T>());
-            }
-            return list.ToArray();
         }
 
         // Calls methodName (any access, base classes too; no parameter, or one that takes arg) on every enabled script here.

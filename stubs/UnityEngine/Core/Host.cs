@@ -78,8 +78,6 @@ namespace UnityEngine
 
         public static void SetAcceleration(Vector3 acceleration) { Input.s_Acceleration = acceleration; }
 
-        public static void SetScreenSize(int w, int h) { Screen.s_Width = w; Screen.s_Height = h; }
-
         // Destroys every object at once (OnDisable/OnDestroy run; their exceptions are only logged), sets time back to 0,
         // clears input and the screen size. The layer table is kept.
         public static void Reset()
@@ -142,11 +140,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour target, string methodName)
         {
             s_Invokes.RemoveAll(i => i.target == target && (methodName == null || i.name == methodName));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string methodName)
-        {
-            return s_Invokes.Exists(i => i.target == target && (methodName == null || i.name == methodName));
         }
 
         // Each due call runs once per frame, earliest first; a repeating one is put back repeatRate later.

@@ -46,10 +46,6 @@ namespace UnityEngine
 
         public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
 
-        public bool IsInvoking() { return Host.IsInvoking(this, null); }
-
-        public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
-
         // Runs the routine up to its first yield at once, then on from the frame loop.
         public Coroutine StartCoroutine(IEnumerator routine) { return Begin(routine, null); }
 
@@ -82,12 +78,6 @@ namespace UnityEngine
             co.Advance();
             return co;
         }
-
-        public void StopCoroutine(IEnumerator routine) { Host.StopCoroutines(this, co => co.m_Routine == routine); }
-
-        public void StopCoroutine(Coroutine routine) { Host.StopCoroutines(this, co => co == routine); }
-
-        public void StopCoroutine(string methodName) { Host.StopCoroutines(this, co => co.m_MethodName == methodName); }
 
         public void StopAllCoroutines() { Host.StopCoroutines(this, null); }
     }

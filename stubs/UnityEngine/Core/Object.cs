@@ -17,7 +17,6 @@ namespace UnityEngine
         internal virtual string GetName() { return m_Name; }
         internal virtual void SetName(string value) { m_Name = value; }
 
-        public int GetInstanceID() { return m_InstanceID; }
         public override int GetHashCode() { return m_InstanceID; }
 
         public override bool Equals(object other)
@@ -46,8 +45,6 @@ namespace UnityEngine
         // Destroyed after t seconds, at the end of that frame (OnDisable, OnDestroy); a GameObject takes its children along.
         public static void Destroy(Object obj, float t = 0f) { Host.ScheduleDestroy(obj, t); }
 
-        public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Cloner.Instantiate(original, null, true, false, default(Vector3), default(Quaternion));
@@ -56,16 +53,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Cloner.Instantiate(original, parent, false, false, default(Vector3), default(Quaternion));
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, worldPositionStays, false, default(Vector3), default(Quaternion));
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, null, true, true, position, rotation);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object

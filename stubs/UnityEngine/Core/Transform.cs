@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public enum Space
     {
-        World = 0,
         Self = 1
     }
 
@@ -18,8 +17,6 @@ namespace UnityEngine
         Vector3 m_LocalScale = new Vector3(1f, 1f, 1f);
         [NonSerialized] internal Transform m_Parent;
         [NonSerialized] internal readonly List<Transform> m_Children = new List<Transform>();
-
-        protected Transform() { }
 
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
@@ -54,10 +51,6 @@ namespace UnityEngine
         {
             get { return m_Parent == null ? m_LocalScale : Scale(m_Parent.lossyScale, m_LocalScale); }
         }
-
-        public Vector3 right { get { return rotation * new Vector3(1f, 0f, 0f); } }
-        public Vector3 up { get { return rotation * new Vector3(0f, 1f, 0f); } }
-        public Vector3 forward { get { return rotation * new Vector3(0f, 0f, 1f); } }
 
         public Transform parent
         {
@@ -175,7 +168,6 @@ namespace UnityEngine
 
     public class UnityException : Exception
     {
-        public UnityException() { }
         public UnityException(string message) : base(message) { }
     }
 }

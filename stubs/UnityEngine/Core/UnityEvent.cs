@@ -14,7 +14,6 @@ namespace UnityEngine.Events
         public UnityEvent() { }
 
         public void AddListener(UnityAction call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
 
         public void Invoke()
         {

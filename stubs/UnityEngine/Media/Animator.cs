@@ -15,7 +15,6 @@ namespace UnityEngine
         [System.NonSerialized] Dictionary<string, object> m_Parameters;
 
         public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
-        public float speed { get { return m_Speed; } set { m_Speed = value; } }
 
         // As in Unity, the state is entered at the animator's next update, not during the call.
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
@@ -48,13 +47,6 @@ namespace UnityEngine
 
         public bool GetBool(string name) { return Get<bool>(name); }
         public void SetBool(string name, bool value) { Parameters[name] = value; }
-        public float GetFloat(string name) { return Get<float>(name); }
-        public void SetFloat(string name, float value) { Parameters[name] = value; }
-        public int GetInteger(string name) { return Get<int>(name); }
-        public void SetInteger(string name, int value) { Parameters[name] = value; }
-        // No transitions are modelled, so a trigger stays set until reset.
-        public void SetTrigger(string name) { Parameters[name] = true; }
-        public void ResetTrigger(string name) { Parameters[name] = false; }
 
         string CurrentState()
         {

@@ -15,7 +15,6 @@ namespace UnityEngine
         }
 
         public float length { get { return m_Length; } }
-        public float normalizedTime { get { return m_NormalizedTime; } }
 
         // Accepts the state name alone or with its layer ("Base Layer.Idle").
         public bool IsName(string name)

@@ -10,7 +10,6 @@ namespace UnityEngine
         float m_Pitch = 1f;
         bool m_Loop;
         bool m_PlayOnAwake = true;
-        bool m_Mute;
 
         [System.NonSerialized] bool m_Live; // enabled on an active object
         [System.NonSerialized] bool m_Playing;
@@ -21,11 +20,7 @@ namespace UnityEngine
 
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
         public float volume { get { return m_Volume; } set { m_Volume = value; } }
-        public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-        public bool mute { get { return m_Mute; } set { m_Mute = value; } }
-        public float time { get { return m_Time; } set { m_Time = value; } }
 
         public bool isPlaying
         {
@@ -59,12 +54,6 @@ namespace UnityEngine
             if (m_OneShots != null) m_OneShots.Clear();
         }
 
-        public void Pause()
-        {
-            if (m_Playing) m_Paused = true;
-        }
-
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
             if (clip == null) return;

@@ -9,23 +9,15 @@ namespace UnityEngine
         bool m_Loop = true;
         bool m_PlayOnAwake = true;
         MinMaxCurve m_StartLifetime = new MinMaxCurve(5f);
-        MinMaxGradient m_StartColor = new MinMaxGradient(Color.white);
-        bool m_EmissionEnabled = true;
 
         [System.NonSerialized] bool m_Playing;
         [System.NonSerialized] float m_Time;
         [System.NonSerialized] bool m_Live; // on an active object
 
-        public MainModule main { get { return new MainModule(this); } }
-        public EmissionModule emission { get { return new EmissionModule(this); } }
-
         public bool isPlaying { get { return m_Playing; } }
-        public bool isStopped { get { return !m_Playing; } }
-        public float time { get { return m_Time; } set { m_Time = value; } }
 
         // Older API that src/ still uses (Unity 5.5 moved these to main).
         public float startLifetime { get { return m_StartLifetime.constant; } set { m_StartLifetime = new MinMaxCurve(value); } }
-        public Color startColor { get { return m_StartColor.color; } set { m_StartColor = new MinMaxGradient(value); } }
         public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
 
         public void Play() { Play(true); }
@@ -43,10 +35,6 @@ namespace UnityEngine
         {
             foreach (ParticleSystem ps in Systems(withChildren)) ps.m_Playing = false;
         }
-
-        // Removes all particles; there are none to remove here.
-        public void Clear() { }
-        public void Clear(bool withChildren) { }
 
         ParticleSystem[] Systems(bool withChildren)
         {
@@ -83,34 +71,11 @@ namespace UnityEngine
             }
         }
 
-        public struct MainModule
-        {
-            readonly ParticleSystem m_ParticleSystem;
-            internal MainModule(ParticleSystem particleSystem) { m_ParticleSystem = particleSystem; }
-
-            public float duration { get { return m_ParticleSystem.m_Duration; } set { m_ParticleSystem.m_Duration = value; } }
-            public bool loop { get { return m_ParticleSystem.m_Loop; } set { m_ParticleSystem.m_Loop = value; } }
-            public bool playOnAwake { get { return m_ParticleSystem.m_PlayOnAwake; } set { m_ParticleSystem.m_PlayOnAwake = value; } }
-            public MinMaxCurve startLifetime { get { return m_ParticleSystem.m_StartLifetime; } set { m_ParticleSystem.m_StartLifetime = value; } }
-            public MinMaxGradient startColor { get { return m_ParticleSystem.m_StartColor; } set { m_ParticleSystem.m_StartColor = value; } }
-        }
-
-        public struct EmissionModule
-        {
-            readonly ParticleSystem m_ParticleSystem;
-            internal EmissionModule(ParticleSystem particleSystem) { m_ParticleSystem = particleSystem; }
-
-            public bool enabled { get { return m_ParticleSystem.m_EmissionEnabled; } set { m_ParticleSystem.m_EmissionEnabled = value; } }
-        }
-
         public struct MinMaxCurve
         {
             public float constant, constantMin, constantMax;
 
             public MinMaxCurve(float constant) { this.constant = constant; constantMin = constant; constantMax = constant; }
-            public MinMaxCurve(float min, float max) { constant = max; constantMin = min; constantMax = max; }
-
-            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }
 
         public struct MinMaxGradient
@@ -118,9 +83,6 @@ namespace UnityEngine
             public Color color, colorMin, colorMax;
 
             public MinMaxGradient(Color color) { this.color = color; colorMin = color; colorMax = color; }
-            public MinMaxGradient(Color min, Color max) { color = max; colorMin = min; colorMax = max; }
-
-            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
         }
     }
 }

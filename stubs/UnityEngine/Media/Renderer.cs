@@ -15,9 +15,6 @@ namespace UnityEngine
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
         public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
-        public bool isVisible { get { return m_IsVisible; } }
-
-        public Material sharedMaterial { get { return m_SharedMaterial; } set { m_SharedMaterial = value; } }
 
         // As in Unity, reading material gives this renderer its own copy of the shared material.
         public Material material

@@ -3,13 +3,5 @@ namespace UnityEngine
 {
     public class Shader : Object
     {
-        Shader() { }
-
-        public static Shader Find(string name)
-        {
-            Shader s = new Shader();
-            s.name = name;
-            return s;
-        }
     }
 }

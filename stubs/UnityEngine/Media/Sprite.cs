@@ -21,12 +21,6 @@ namespace UnityEngine
             return s;
         }
 
-        public Texture2D texture { get { return m_Texture; } }
-        public Rect rect { get { return m_Rect; } }
-        // In pixels, from the rect's bottom-left corner.
-        public Vector2 pivot { get { return m_Pivot; } }
-        public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
-
         // Local bounds in world units, relative to the pivot.
         public Bounds bounds
         {

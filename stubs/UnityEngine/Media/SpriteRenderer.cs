@@ -20,7 +20,6 @@ namespace UnityEngine
         public Color color { get { return m_Color; } set { m_Color = value; } }
         public bool flipX { get { return m_FlipX; } set { m_FlipX = value; } }
         public bool flipY { get { return m_FlipY; } set { m_FlipY = value; } }
-        public Vector2 size { get { return m_Size; } set { m_Size = value; } }
 
         internal override Bounds GetWorldBounds()
         {

@@ -10,8 +10,5 @@ namespace UnityEngine
             m_Width = width;
             m_Height = height;
         }
-
-        public int width { get { return m_Width; } }
-        public int height { get { return m_Height; } }
     }
 }

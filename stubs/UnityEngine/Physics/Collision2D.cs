@@ -14,10 +14,6 @@ namespace UnityEngine
         public Collider2D collider { get; private set; }
         // The receiving object's own collider.
         public Collider2D otherCollider { get; private set; }
-        public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
-        public Rigidbody2D otherRigidbody { get { return otherCollider.attachedRigidbody; } }
-        public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
-        public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider.transform; } }
         public Vector2 relativeVelocity { get; private set; }
     }
 }

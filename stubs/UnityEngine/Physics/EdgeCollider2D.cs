@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         Vector2[] m_Points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
 
-        public Vector2[] points { get { return (Vector2[])m_Points.Clone(); } set { m_Points = (Vector2[])value.Clone(); } }
-
         Vector2[] WorldPoints()
         {
             Vector2[] w = new Vector2[m_Points.Length];

@@ -9,17 +9,6 @@ namespace UnityEngine
 
         public Vector2[] points { get { return GetPath(0); } set { SetPath(0, value); } }
 
-        public int pathCount
-        {
-            get { return m_Paths.Length; }
-            set
-            {
-                Vector2[][] paths = new Vector2[value][];
-                for (int i = 0; i < value; i++) paths[i] = i < m_Paths.Length ? m_Paths[i] : new Vector2[0];
-                m_Paths = paths;
-            }
-        }
-
         public Vector2[] GetPath(int index) { return (Vector2[])m_Paths[index].Clone(); }
 
         public void SetPath(int index, Vector2[] points) { m_Paths[index] = (Vector2[])points.Clone(); }

@@ -15,12 +15,9 @@ namespace UnityEngine
         }
 
         public Collider2D collider { get { return m_Collider; } }
-        public Vector2 point { get { return m_Point; } set { m_Point = value; } }
         public float distance { get { return m_Distance; } set { m_Distance = value; } }
         public Rigidbody2D rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
         // As in Unity: the transform of the collider's body when it has one, else of the collider.
         public Transform transform { get { return rigidbody != null ? rigidbody.transform : m_Collider != null ? m_Collider.transform : null; } }
-
-        public static implicit operator bool(RaycastHit2D hit) { return hit.m_Collider != null; }
     }
 }

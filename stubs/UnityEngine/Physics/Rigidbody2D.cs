@@ -20,12 +20,6 @@ namespace UnityEngine
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
         public float angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
 
-        public Vector2 position
-        {
-            get { return transform.position; }
-            set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        }
-
         // Forces act at the next physics step, impulses at once; a kinematic body ignores both.
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
