@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine API (not the engine): Random (seedable with InitState).
+// Stand-in for the Unity engine API (not the engine): Random.
 namespace UnityEngine
 {
     public static class Random

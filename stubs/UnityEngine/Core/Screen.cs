@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine API (not the engine): Screen (size set through Host.SetScreenSize).
+// Stand-in for the Unity engine API (not the engine): Screen (1920 x 1080).
 namespace UnityEngine
 {
     public sealed class Screen

@@ -77,12 +77,5 @@ namespace UnityEngine
 
             public MinMaxCurve(float constant) { this.constant = constant; constantMin = constant; constantMax = constant; }
         }
-
-        public struct MinMaxGradient
-        {
-            public Color color, colorMin, colorMax;
-
-            public MinMaxGradient(Color color) { this.color = color; colorMin = color; colorMax = color; }
-        }
     }
 }
