@@ -6,7 +6,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         RuntimeAnimatorController m_Controller;
-        float m_Speed = 1f;
 
         [System.NonSerialized] string m_State;
         [System.NonSerialized] float m_NormalizedTime;
@@ -59,7 +58,7 @@ namespace UnityEngine
             return m_Controller != null && state != null && m_Controller.stateLengths.TryGetValue(state, out length) ? length : 0f;
         }
 
-        // Enters a pending Play state, then advances normalizedTime by dt * speed / length.
+        // Enters a pending Play state, then advances normalizedTime by dt / length.
         internal static void TickAll(float dt)
         {
             foreach (GameObject go in Host.AllGameObjects)
@@ -77,7 +76,7 @@ namespace UnityEngine
                         a.m_PendingState = null;
                     }
                     float length = a.StateLength(a.CurrentState());
-                    if (length > 0f) a.m_NormalizedTime += dt * a.m_Speed / length;
+                    if (length > 0f) a.m_NormalizedTime += dt / length;
                 }
             }
         }

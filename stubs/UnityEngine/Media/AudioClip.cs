@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        int m_Samples, m_Channels, m_Frequency;
+        int m_Samples, m_Frequency;
 
         AudioClip() { }
 
@@ -12,7 +12,6 @@ namespace UnityEngine
             AudioClip clip = new AudioClip();
             clip.name = name;
             clip.m_Samples = lengthSamples;
-            clip.m_Channels = channels;
             clip.m_Frequency = frequency;
             return clip;
         }

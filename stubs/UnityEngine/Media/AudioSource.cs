@@ -1,33 +1,23 @@
 // Stand-in for the Unity engine API (not the engine): AudioSource (nothing is heard; keeps the play state and position).
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
     {
         AudioClip m_Clip;
         float m_Volume = 1f;
-        float m_Pitch = 1f;
         bool m_Loop;
-        bool m_PlayOnAwake = true;
 
         [System.NonSerialized] bool m_Live; // enabled on an active object
         [System.NonSerialized] bool m_Playing;
-        [System.NonSerialized] bool m_Paused;
         [System.NonSerialized] float m_Time;
-        // Seconds left of each PlayOneShot sound still playing.
-        [System.NonSerialized] List<float> m_OneShots;
 
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
         public float volume { get { return m_Volume; } set { m_Volume = value; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
 
-        public bool isPlaying
-        {
-            get { return (m_Playing && !m_Paused) || (m_OneShots != null && m_OneShots.Count > 0); }
-        }
+        public bool isPlaying { get { return m_Playing; } }
 
-        // As in Unity: becoming enabled and active plays the clip when playOnAwake; being disabled or deactivated stops it.
+        // As in Unity: becoming enabled and active plays the clip (playOnAwake is on); being disabled or deactivated stops it.
         internal override void RefreshState()
         {
             if (m_Destroyed) return;
@@ -35,30 +25,20 @@ namespace UnityEngine
             if (live == m_Live) return;
             m_Live = live;
             if (!live) Stop();
-            else if (m_PlayOnAwake) Play();
+            else Play();
         }
 
         public void Play()
         {
             if (m_Clip == null) return;
             m_Playing = true;
-            m_Paused = false;
             m_Time = 0f;
         }
 
         public void Stop()
         {
             m_Playing = false;
-            m_Paused = false;
             m_Time = 0f;
-            if (m_OneShots != null) m_OneShots.Clear();
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            if (clip == null) return;
-            if (m_OneShots == null) m_OneShots = new List<float>();
-            m_OneShots.Add(clip.length);
         }
 
         // Absorbs the rounding of summed frame steps, so a 1 s clip ends after 60 steps of 1/60 s.
@@ -72,18 +52,9 @@ namespace UnityEngine
                 foreach (AudioSource s in go.GetComponents<AudioSource>())
                 {
                     if (!s.m_Live) continue;
-                    float step = dt * Mathf.Abs(s.m_Pitch);
-                    if (s.m_OneShots != null)
-                    {
-                        for (int i = s.m_OneShots.Count - 1; i >= 0; i--)
-                        {
-                            s.m_OneShots[i] -= step;
-                            if (s.m_OneShots[i] <= 0f) s.m_OneShots.RemoveAt(i);
-                        }
-                    }
-                    if (!s.m_Playing || s.m_Paused) continue;
+                    if (!s.m_Playing) continue;
                     if (s.m_Clip == null) { s.Stop(); continue; }
-                    s.m_Time += step;
+                    s.m_Time += dt;
                     float length = s.m_Clip.length;
                     if (s.m_Time < length - Epsilon) continue;
                     if (s.m_Loop && length > 0f) s.m_Time %= length;

@@ -8,7 +8,7 @@ namespace UnityEngine
         float m_Duration = 5f;
         bool m_Loop = true;
         bool m_PlayOnAwake = true;
-        MinMaxCurve m_StartLifetime = new MinMaxCurve(5f);
+        float m_StartLifetime = 5f;
 
         [System.NonSerialized] bool m_Playing;
         [System.NonSerialized] float m_Time;
@@ -17,7 +17,7 @@ namespace UnityEngine
         public bool isPlaying { get { return m_Playing; } }
 
         // Older API that src/ still uses (Unity 5.5 moved these to main).
-        public float startLifetime { get { return m_StartLifetime.constant; } set { m_StartLifetime = new MinMaxCurve(value); } }
+        public float startLifetime { get { return m_StartLifetime; } set { m_StartLifetime = value; } }
         public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
 
         public void Play() { Play(true); }
@@ -69,13 +69,6 @@ namespace UnityEngine
                     }
                 }
             }
-        }
-
-        public struct MinMaxCurve
-        {
-            public float constant, constantMin, constantMax;
-
-            public MinMaxCurve(float constant) { this.constant = constant; constantMin = constant; constantMax = constant; }
         }
     }
 }

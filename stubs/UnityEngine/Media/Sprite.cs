@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public class Sprite : Object
     {
-        Texture2D m_Texture;
         Rect m_Rect;
         Vector2 m_Pivot;
         float m_PixelsPerUnit;
@@ -14,7 +13,6 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
             Sprite s = new Sprite();
-            s.m_Texture = texture;
             s.m_Rect = rect;
             s.m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
             s.m_PixelsPerUnit = pixelsPerUnit;

@@ -5,28 +5,18 @@ namespace UnityEngine
     {
         Sprite m_Sprite;
         Color m_Color = Color.white;
-        bool m_FlipX, m_FlipY;
-        Vector2 m_Size;
+        bool m_FlipX;
 
-        public Sprite sprite
-        {
-            get { return m_Sprite; }
-            set
-            {
-                m_Sprite = value;
-                if (value != null) m_Size = value.bounds.size;
-            }
-        }
+        public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Color color { get { return m_Color; } set { m_Color = value; } }
         public bool flipX { get { return m_FlipX; } set { m_FlipX = value; } }
-        public bool flipY { get { return m_FlipY; } set { m_FlipY = value; } }
 
         internal override Bounds GetWorldBounds()
         {
             if (m_Sprite == null) return base.GetWorldBounds();
             Bounds local = m_Sprite.bounds;
             Vector3 c = local.center, e = local.extents;
-            float cx = m_FlipX ? -c.x : c.x, cy = m_FlipY ? -c.y : c.y;
+            float cx = m_FlipX ? -c.x : c.x, cy = c.y;
             Bounds world = new Bounds(transform.TransformPoint(new Vector3(cx - e.x, cy - e.y, c.z)), Vector3.zero);
             world.Encapsulate(transform.TransformPoint(new Vector3(cx + e.x, cy - e.y, c.z)));
             world.Encapsulate(transform.TransformPoint(new Vector3(cx - e.x, cy + e.y, c.z)));

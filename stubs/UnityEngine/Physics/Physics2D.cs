@@ -35,7 +35,7 @@ namespace UnityEngine
                 float d;
                 if (c.Contains(origin)) d = 0f;
                 else if (pointTest || !c.RayCross(origin, dir, distance, out d)) continue;
-                hits.Add(new RaycastHit2D(c, origin + dir * d, d));
+                hits.Add(new RaycastHit2D(c, d));
             }
             return hits.OrderBy(h => h.distance).ThenBy(h => h.collider.transform.position.z).ToArray();
         }

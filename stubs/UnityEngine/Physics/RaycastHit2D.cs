@@ -4,13 +4,11 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         Collider2D m_Collider;
-        Vector2 m_Point;
         float m_Distance;
 
-        internal RaycastHit2D(Collider2D collider, Vector2 point, float distance)
+        internal RaycastHit2D(Collider2D collider, float distance)
         {
             m_Collider = collider;
-            m_Point = point;
             m_Distance = distance;
         }
 
