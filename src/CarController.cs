@@ -716,12 +716,13 @@ namespace Zalmera
             DefectsEnabled(true);
             sr.sprite = normalSprite;
             ChangePolyPoints(normalPolyPoints);
-            // Restores the objects hidden by BackCarState. The list is not cleared here, so it
-            // keeps growing across repeated switches.
+            // Restores the objects hidden by BackCarState, then forgets them, so the next switch
+            // records afresh.
             foreach (GameObject go in activeObjectsToHide)
             {
                 go.SetActive(true);
             }
+            activeObjectsToHide.Clear();
 
             foreach (Renderer r in GetComponentsInChildren<Renderer>(true))
             {
@@ -834,12 +835,16 @@ namespace Zalmera
             {
                 item.CarWasSentAway();
             }
-            // Hides the defects and restores the starting paint colour, but keeps randomDefects
-            // unchanged.
+            // Hides the defects and restores the starting paint colour and paint counters, but
+            // keeps randomDefects unchanged.
             DefectsEnabled(false);
             foreach (var item in spritesToPaint)
             {
                 item.color = colorOnStart;
+            }
+            for (int i = 0; i < counters.Count; i++)
+            {
+                counters[i] = 0;
             }
         }
 

@@ -25,8 +25,7 @@ public class CarSender : MonoBehaviour
     /// </summary>
     void HandleMouseDown() {
 		if (!clicked) {
-			// posX starts at 0. If no car is past 130, only a car sitting exactly at x 0 can match
-			// below.
+			// posX stays 0 when no car is past 130, and then no car is chosen.
 			float posX = 0;
 			foreach (CarTest car in onRoadCars.GetComponentsInChildren<CarTest>()) {
 				if (car.transform.localPosition.x > 130) {
@@ -38,7 +37,7 @@ public class CarSender : MonoBehaviour
 
 			// On a tie, the last car in child order is used.
 			foreach (CarTest car in onRoadCars.GetComponentsInChildren<CarTest>()) {
-				if (car.transform.localPosition.x == posX)
+				if (posX > 130 && car.transform.localPosition.x == posX)
 					foundCar = car;
 			}
 

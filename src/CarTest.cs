@@ -381,7 +381,10 @@ namespace Zalmera
                                         verifyCarPos = false;
                                         inLeftSocket = true;
 
-                                        ac2.Volume = 0;
+                                        if (ac2 != null)
+                                        {
+                                            ac2.Volume = 0;
+                                        }
                                     }
                                     else
                                     {
@@ -420,7 +423,10 @@ namespace Zalmera
                                         verifyCarPos = false;
                                         inRightSocket = true;
 
-                                        ac2.Volume = 0;
+                                        if (ac2 != null)
+                                        {
+                                            ac2.Volume = 0;
+                                        }
                                     }
                                     else
                                     {
@@ -593,7 +599,10 @@ namespace Zalmera
             rotateRims = false;
             verifyCarPos = false;
 
-            ac2.Volume = 0;
+            if (ac2 != null)
+            {
+                ac2.Volume = 0;
+            }
         }
 
         void HandleReceived(PickController pc)
@@ -797,7 +806,10 @@ namespace Zalmera
                 // verifyCarPos and the limit push-backs for this release, then clears the flag.
                 InputManager.Instance.SimulateMUp();
 
-                ac2.Volume = 0;
+                if (ac2 != null)
+                {
+                    ac2.Volume = 0;
+                }
 
                 UpdateScale();
 
@@ -819,14 +831,20 @@ namespace Zalmera
             // reaches HandleMouseUp.
             InputManager.Instance.SimulateMUp();
 
-            ac2.Volume = 0;
+            if (ac2 != null)
+            {
+                ac2.Volume = 0;
+            }
 
             inCarDealerShip = false;
 
             transform.SetParent(road.transform.parent);
             rigidBody.velocity = Vector2.zero;
 
-            ac2.Volume = 0;
+            if (ac2 != null)
+            {
+                ac2.Volume = 0;
+            }
 
             // Fixed drop-off spot in the road scene's local space, used every time the car leaves
             // the dealership.

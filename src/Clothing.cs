@@ -67,7 +67,7 @@ namespace Zalmera {
 				}
 				// Dummies get the BOY layout when they are BOY and the TEENBOY layout otherwise.
 				// The outfit's collider is re-enabled so it can be picked off the dummy.
-				if (GetComponentInParent<CharController> ().isDummy) {
+				if (character != null && character.isDummy) {
 					if (GetComponentInParent<CharController> ().CharType == CharController.CharacterType.BOY) {
 						current_outfit.StandingSetup (ren.sortingOrder , CharController.CharacterType.BOY);
 					} else {
@@ -149,7 +149,7 @@ namespace Zalmera {
 						StartCoroutine (drop (current_outfit));
 				} else if(container.tagName!=TagName.Mannequin) {
 					current_outfit = newC;
-					current_outfit.StandingSetup (ren.sortingOrder , character.CharType);
+					current_outfit.StandingSetup (ren.sortingOrder , CharController.CharacterType.BABAYGIRL);
 				} else if(container.tagName==TagName.Mannequin) {
 					// A mannequin lays the new item out with the BABAYGIRL standing layout without
 					// keeping it as current_outfit.

@@ -14,7 +14,7 @@ namespace Zalmera
 		public bool isCapOnIt;
 		/// <summary>
 		/// -1 means empty. A fill sets 1 and each Consume lowers it by one; drinking is allowed
-		/// while it is at least 0.
+		/// while it is above 0, so once per fill.
 		/// </summary>
 		int currentState = -1;
 		public AudioClip sound;
@@ -65,7 +65,7 @@ namespace Zalmera
 				{
 					alreadyCalled = true;
 
-					if (currentState >= 0)
+					if (currentState > 0)
 					{
 						Invoke("Consume", 0.5f);
 					}

@@ -139,9 +139,8 @@ namespace Zalmera
         void CleanOneGroup(int nrGroup)
         {
             int numIncrement = 0;
-            // A group with exactly two children keeps its sprites under child 0. That list is
-            // walked twice, but the second walk picks the same indices again, so those sprites get
-            // two fades and are added to disabledDirts twice.
+            // A group with exactly two children keeps its sprites under them: the first walk
+            // cleans child 0, the second child 1.
             if (dirtGroups[nrGroup].childCount == 2)
             {
                 for (int i = 0; i < dirtGroups[nrGroup].GetChild(0).childCount; i++)
@@ -154,12 +153,12 @@ namespace Zalmera
                     }
                 }
                 numIncrement = 0;
-                for (int i = 0; i < dirtGroups[nrGroup].GetChild(0).childCount; i++)
+                for (int i = 0; i < dirtGroups[nrGroup].GetChild(1).childCount; i++)
                 {
-                    if (i == cleaningLevel + numIncrement && dirtGroups[nrGroup].GetChild(0).GetChild(cleaningLevel + numIncrement) != null)
+                    if (i == cleaningLevel + numIncrement && dirtGroups[nrGroup].GetChild(1).GetChild(cleaningLevel + numIncrement) != null)
                     {
-                        disabledDirts.Add(dirtGroups[nrGroup].GetChild(0).GetChild(cleaningLevel + numIncrement));
-                        StartCoroutine(FadeOutMudSprite(dirtGroups[nrGroup].GetChild(0).GetChild(cleaningLevel + numIncrement).GetComponent<SpriteRenderer>(), nrGroup));
+                        disabledDirts.Add(dirtGroups[nrGroup].GetChild(1).GetChild(cleaningLevel + numIncrement));
+                        StartCoroutine(FadeOutMudSprite(dirtGroups[nrGroup].GetChild(1).GetChild(cleaningLevel + numIncrement).GetComponent<SpriteRenderer>(), nrGroup));
                         numIncrement += 3;
                     }
                 }
@@ -192,12 +191,12 @@ namespace Zalmera
                     }
                 }
                 numIncrement = 0;
-                for (int i = 0; i < dirtGroups[nrGroup + 1].GetChild(0).childCount; i++)
+                for (int i = 0; i < dirtGroups[nrGroup + 1].GetChild(1).childCount; i++)
                 {
-                    if (i == cleaningLevel + numIncrement && dirtGroups[nrGroup + 1].GetChild(0).GetChild(cleaningLevel + numIncrement) != null)
+                    if (i == cleaningLevel + numIncrement && dirtGroups[nrGroup + 1].GetChild(1).GetChild(cleaningLevel + numIncrement) != null)
                     {
-                        disabledDirts.Add(dirtGroups[nrGroup + 1].GetChild(0).GetChild(cleaningLevel + numIncrement));
-                        StartCoroutine(FadeOutMudSprite(dirtGroups[nrGroup + 1].GetChild(0).GetChild(cleaningLevel + numIncrement).GetComponent<SpriteRenderer>(), nrGroup));
+                        disabledDirts.Add(dirtGroups[nrGroup + 1].GetChild(1).GetChild(cleaningLevel + numIncrement));
+                        StartCoroutine(FadeOutMudSprite(dirtGroups[nrGroup + 1].GetChild(1).GetChild(cleaningLevel + numIncrement).GetComponent<SpriteRenderer>(), nrGroup));
                         numIncrement += 3;
                     }
                 }
@@ -219,9 +218,9 @@ namespace Zalmera
         }
 
         /// <summary>
-        /// Fades to half opacity, waits so that later waves catch up, then fades to zero. All
-        /// groups finish their second fade together, because the pause is shorter for later groups:
-        /// group 6 waits 0 s, group 0 waits 3.75 s.
+        /// Fades to half opacity, waits, then fades to zero. The pause is shorter for later
+        /// groups: group 6 waits 0 s and ends first, group 0 waits 3.75 s and ends last, 5 s after
+        /// the first wave started.
         /// </summary>
         IEnumerator FadeOutMudSprite(SpriteRenderer sr, int nrGroup)
         {

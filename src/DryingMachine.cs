@@ -21,9 +21,7 @@ namespace Zalmera
         public void StartWindEffects()
         {
             StartCoroutine(PlayWindEffects());
-            // GetChild(0) throws rather than returning null when the socket is empty, so this
-            // check only passes when a child exists.
-            if(carSocket.GetChild(0)!= null)
+            if(carSocket.childCount > 0)
             {
                 car = carSocket.GetComponentInChildren<CarTest>();
                 StartCoroutine( StopCarBubble() );

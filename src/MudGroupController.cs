@@ -23,18 +23,17 @@ namespace Zalmera
 
         IEnumerator FadeOutMudSprite(Transform mudGroup)
         {
-            // The current dirtTransparency sets the fade length in seconds.
+            // The current dirtTransparency sets the fade length in seconds: the alpha falls one
+            // per second from it, and dirtTransparency follows the alpha, so every group and a
+            // later call end together.
             float endTime = Time.time + dirtTransparency;
             while (Time.time <= endTime)
             {
                 foreach (SpriteRenderer sr in mudGroup.GetComponentsInChildren<SpriteRenderer>())
                 {
-                    sr.color = new Vector4(1, 1, 1, (endTime - Time.time) / dirtTransparency);
+                    sr.color = new Vector4(1, 1, 1, endTime - Time.time);
                 }
-                // dirtTransparency is rewritten as the ratio of the remaining time to itself on
-                // every frame, so the alpha values after the first frame do not follow a linear
-                // fade.
-                dirtTransparency = (endTime - Time.time) / dirtTransparency;
+                dirtTransparency = endTime - Time.time;
                 yield return null;
             }
             foreach (SpriteRenderer sr in mudGroup.GetComponentsInChildren<SpriteRenderer>())

@@ -57,7 +57,7 @@ namespace Zalmera
 			while (Time.time <= endTime) {
 				// The y position arcs along a sine of progress times about pi, peaking one unit
 				// above the start halfway through.
-				transform.parent.position = new Vector3(Mathf.Lerp(fromPosX, toPosX, 1 - ((endTime - Time.time) / 0.5f)), fromPosY + Mathf.Sin((1 - ((endTime - Time.time) / 0.25f)) * 3.14f), transform.parent.position.z);
+				transform.parent.position = new Vector3(Mathf.Lerp(fromPosX, toPosX, 1 - ((endTime - Time.time) / 0.25f)), fromPosY + Mathf.Sin((1 - ((endTime - Time.time) / 0.25f)) * 3.14f), transform.parent.position.z);
 				yield return null;
 			}
 			transform.parent.position = new Vector3(toPosX, fromPosY, transform.parent.position.z);

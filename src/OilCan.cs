@@ -118,7 +118,8 @@ namespace Zalmera
 
         private void StartPs()
         {
-            if(!psIsPlaying)
+            // Once the defect is fixed, pouring does not start again until the next press.
+            if(!psIsPlaying && !isDone)
             {
                 ps.gameObject.SetActive(true);
 

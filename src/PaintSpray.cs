@@ -155,6 +155,7 @@ namespace Zalmera
 			ps.Stop();
 			ps.gameObject.SetActive(false);
 			psIsPlaying = false;
+			alreadyCalled = false;
 		}
 
 		void MakeGraffiti ()

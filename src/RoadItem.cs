@@ -71,9 +71,10 @@ namespace Zalmera
 			}
 			rotateRims = true;
 			// Kinematic while dragging so physics does not move the car. StopAllCoroutines cancels
-			// a running PushBack.
+			// a running PushBack, so its isMoving is cleared here.
 			rigidBody.isKinematic = true;
 			StopAllCoroutines ();
+			isMoving = false;
 			// Keeps the grabbed point under the finger instead of snapping the car's centre to it.
 			clickOffset = transform.position - (Vector3)InputManager.Instance.GetMousePosition;
 			lastCarPos = transform.position;
@@ -197,6 +198,7 @@ namespace Zalmera
 				transform.position = Vector3.Lerp (fromPos, toPos, 1 - (endTime - Time.time) * 5f);
 				yield return null;
 			}
+			transform.position = toPos;
 			isMoving = false;
 			verifyCarPos = false;
 		}
@@ -220,7 +222,7 @@ namespace Zalmera
 
 		public void UpdateScale()
 		{
-			// Height as a percentage of 5 units. With minScaleDifference 20 and y 2.5: perc is 50,
+			// Height as a percentage of 5 units. With minScaleDifference 0.2 and y 2.5: perc is 50,
 			// reduction is 0.1, scale is 0.9. The sign of x keeps the facing.
 			float perc = transform.position.y / 5f * 100;
 			float reduction = minScaleDifference / 100f * perc;

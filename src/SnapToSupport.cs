@@ -71,7 +71,7 @@ namespace Zalmera
 					// snap while dragging and still not hang.
 					if (dist < 0.4f) {
 
-						// Start calls this handler once, so the first hang at load is silent.
+						// Start calls this handler once, so a hang at load is silent.
 						if (First == true)
 							First = false;
 						else
@@ -133,6 +133,7 @@ namespace Zalmera
 			pc.OnMouseDown += Down;
 			// Runs the release logic once so items placed near a support at load are hung.
 			OnMouseUpHandler ();
+			First = false;
 		}
 	}
 }

@@ -17,6 +17,7 @@ namespace Zalmera
 		private AudioController ac2;
 		private float decrementValue = .495f;
 		private bool handleIsRotating;
+		private int sprays;
 		private SpriteRenderer leftMud;
 		private SpriteRenderer rightMud;
 		private CarDefect mudDefect;
@@ -47,9 +48,9 @@ namespace Zalmera
 			currentWaterLevel--;
 			var endTime = Time.time + 5f;
 			var fromPos = waterLevel.transform.localPosition;
-			// Each spray lowers the bar by decrementValue, so five sprays from full drop it by
-			// about 2.475.
-			var toPos = new Vector3(waterLevel.transform.localPosition.x, waterLevel.transform.localPosition.y - decrementValue, waterLevel.transform.localPosition.z);
+			// Each spray lowers the bar by decrementValue from the full height, so five sprays from
+			// full drop it by about 2.475, wherever an earlier spray's bar still is.
+			var toPos = new Vector3(waterLevel.transform.localPosition.x, startPosWaterLevel.y - (5 - currentWaterLevel) * decrementValue, waterLevel.transform.localPosition.z);
 
 			while (Time.time <= endTime)
 			{
@@ -95,6 +96,7 @@ namespace Zalmera
 		private IEnumerator PlayWaterEffects()
 		{
 			handleIsRotating = true;
+			sprays++;
 
 			foreach (var ps in waterEffects)
 			{
@@ -102,6 +104,10 @@ namespace Zalmera
 			}
 
 			yield return new WaitForSeconds(5);
+
+			// Only the last spray running stops the water and frees the handle.
+			if (--sprays > 0)
+				yield break;
 
 			foreach (var ps in waterEffects)
 			{
@@ -232,7 +238,8 @@ namespace Zalmera
 			}
 
 			waterMachineHandle.transform.GetChild(0).localEulerAngles = to;
-			handleIsRotating = false;
+			// A spray started during the refill keeps the handle locked until it ends.
+			handleIsRotating = sprays > 0;
 			ac2.Stop();
 		}
 	}

@@ -353,6 +353,7 @@ namespace Zalmera {
         /// </summary>
         public void ResetTire() {
             StartCoroutine(Transition(groundStages[flatCounter], groundStages[0], 0.1f));
+            flatCounter = 0;
             isFlat = false;
         }
 
@@ -381,9 +382,9 @@ namespace Zalmera {
             if(GetComponentInParent<CarTest>()!= null) {
                 if(newTire.polyOffset < oldTire.polyOffset) {
                     // On a car each pumping step levels the tilted body by 0.375 degrees toward
-                    // zero.
+                    // zero. The angle reads 0..360, so a negative tilt reads above 180.
                     if (GetComponentInParent<CarTest>().transform.localEulerAngles.z != 0f) {
-                        if (GetComponentInParent<CarTest>().transform.localEulerAngles.z < 0f) {
+                        if (GetComponentInParent<CarTest>().transform.localEulerAngles.z > 180f) {
                             GetComponentInParent<CarTest>().transform.localEulerAngles += new Vector3(0f, 0f, 0.375f);
                         }
                         else {

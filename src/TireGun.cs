@@ -80,6 +80,8 @@ namespace Zalmera {
 
         private void HandleLoadScene(Scene.Type currentScene) {
             if(currentScene == Scene.Type.Garage) {
+                // A running blink loop is cancelled first, so only one reschedules itself.
+                CancelInvoke("BlinkUnScrewed");
                 BlinkUnScrewed();
             }
         }

@@ -99,9 +99,11 @@ namespace Zalmera
 			newMousePosition = InputManager.Instance.GetMousePosition;
 
 			// The sponge must travel over 0.03 units within the 0.05 s window or the fade stops.
+			// One fade runs at a time: the new one goes on from the alpha the last one left.
 			if (Vector3.Distance(oldMousePosition, newMousePosition) > 0.03f)
 			{
 				StartSound();
+				StopAllCoroutines();
 				StartCoroutine(ClearScratch());
 			}
 			else

@@ -27,10 +27,13 @@ namespace Zalmera.Tests
 			Press(sponge.transform.position);
 			DragTo(scratch);
 			Assert.True(mark.enabled);
-			for (int i = 0; i < 3; i++)
+			float alpha = 1;
+			for (int i = 0; i < 6; i++)
 			{
-				DragTo(scratch + new Vector3(0.2f, 0.1f, 0), 6);
-				DragTo(scratch - new Vector3(0.2f, 0.1f, 0), 6);
+				DragTo(scratch + new Vector3(0.2f, 0.1f, 0) * (i % 2 == 0 ? 1 : -1), 6);
+				// One fade at a time: the mark loses at most 0.05 a frame.
+				Assert.True(alpha - mark.color.a < 0.31f);
+				alpha = mark.color.a;
 			}
 			Release();
 

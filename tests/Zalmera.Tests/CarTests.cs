@@ -18,6 +18,7 @@ namespace Zalmera.Tests
 			var slot = CarSlotOnRoad("GarageSlot", new Vector3(6, 4, 0), Scene.Type.Garage, garageDoor, road, garageSocket);
 			var p = Car("Car", new Vector3(-30, -2.5f, 0), road, cm.carParent);
 			p.car.theBrokenCar = true;
+			p.car.withoutEngingeSound = null;   // a car with no driving sound goes into the slot as well
 			var caller = Item("CarCaller", new Vector3(-6, 3, 0));
 			caller.disableMove = true;
 			caller.gameObject.AddComponent<PolygonCollider2D>().SetPath(0, new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) });

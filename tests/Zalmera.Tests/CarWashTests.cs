@@ -135,6 +135,20 @@ namespace Zalmera.Tests
 		public void StartPressesRunTheStagesInOrderAndLeaveTheCarCleanAndSparkling()
 		{
 			Station(dirty: true);
+			// Dirt groups 0 and 1 keep their mud in two halves of three sprites.
+			var secondHalves = new Transform[2];
+			for (int g = 0; g < 2; g++)
+			{
+				var group = car.dirtDefect.GetComponent<DirtController>().dirtGroups[g];
+				var halves = new[] { Obj("Half 0", group.position, group), Obj("Half 1", group.position, group) };
+				for (int s = 0; s < 3; s++)
+				{
+					group.GetChild(0).SetParent(halves[0].transform);
+					Look(Obj("Mud " + s, group.position, halves[1].transform), "mud").gameObject.SetActive(true);
+				}
+				ShowChildren(group);
+				secondHalves[g] = halves[1].transform;
+			}
 			Select(1);
 
 			PressStart();
@@ -145,6 +159,7 @@ namespace Zalmera.Tests
 
 			PressStart();
 			Assert.Equal(2, wash.washingStageCount);
+			Assert.All(secondHalves, half => Assert.False(half.GetChild(0).gameObject.activeSelf));   // the first pass
 			Assert.False(Playing(car.soapEffects));
 			Assert.True(Playing(car.waterEffects));
 			Assert.False(car.soapIsOn);
@@ -165,6 +180,24 @@ namespace Zalmera.Tests
 
 			Host.Seconds(6);
 			Assert.False(Playing(car.sparkleEffects));   // the sparkles end 10 s after the dryer
+		}
+
+		[Fact]
+		public void SpraysCloseTogetherLowerTheTankALevelEachAndKeepTheHandleLocked()
+		{
+			Station(dirty: false);
+			var sprinkler = buttons[1].machineToActivate.GetComponent<SprinkleMachine>();
+			float full = sprinkler.waterLevel.localPosition.y;
+
+			sprinkler.StartPlayWaterEffects();   // as the panel's start does
+			Host.Seconds(2);
+			sprinkler.StartPlayWaterEffects();
+			Host.Seconds(3.5f);   // the first spray is over, the second still runs
+			Tap(new Vector3(3, 4, 0));   // the refill handle
+			Host.Seconds(5);
+
+			Assert.Equal(3, sprinkler.currentWaterLevel);
+			Assert.Equal(full - 2 * 0.495f, sprinkler.waterLevel.localPosition.y, 3);
 		}
 
 		[Fact]

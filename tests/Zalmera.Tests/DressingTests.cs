@@ -87,6 +87,30 @@ namespace Zalmera.Tests
 		}
 
 		[Fact]
+		public void OutfitStandWithoutCharacterKeepsItsOutfitAndWearsADroppedOne()
+		{
+			Managers();
+			var stands = new Container[2];
+			for (int i = 0; i < 2; i++)
+			{
+				stands[i] = Slot("Stand " + i, new Vector3(-3 + 6 * i, 0, 0), TagName.CharOutfit);
+				stands[i].gameObject.AddComponent<OverriderSortOrder>();
+				stands[i].gameObject.AddComponent<Clothing>();
+			}
+			var kept = Outfit("Kept outfit", stands[0].transform.position, stands[0].transform, Type.BOY);
+			var outfit = Outfit("Outfit", new Vector3(0, -3, 0), null, Type.BOY);
+			outfit.GetComponent<PickController>().targetContainers.Add(stands[1]);
+			Wake(stands[0]); Wake(stands[1]); Wake(outfit);
+			Host.Step();
+
+			DragAndDrop(outfit.transform.position, stands[1].transform.position);
+
+			Assert.Same(stands[0].transform, kept.transform.parent);
+			Assert.Same(stands[1].transform, outfit.transform.parent);
+			Assert.True(outfit.standing.activeSelf);
+		}
+
+		[Fact]
 		public void ShoesFollowTheStance()
 		{
 			Managers();

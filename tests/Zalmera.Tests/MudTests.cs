@@ -26,7 +26,9 @@ namespace Zalmera.Tests
 
 			Press(gun.transform.position);
 			DragTo(new Vector3(-1, 0.5f, 0));   // the nozzle over the left mud
-			Host.Seconds(1.5f);
+			Host.Seconds(0.5f);
+			Assert.All(left.GetComponentsInChildren<SpriteRenderer>(), sr => Assert.InRange(sr.color.a, 0.4f, 0.6f));   // a steady fade
+			Host.Seconds(1);
 			Assert.True(spray.isPlaying);
 			Assert.True(left.isClean);
 			Assert.All(left.GetComponentsInChildren<SpriteRenderer>(true), sr => Assert.Equal(0, sr.color.a));

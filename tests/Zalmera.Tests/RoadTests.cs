@@ -276,6 +276,37 @@ namespace Zalmera.Tests
 		}
 
 		[Fact]
+		public void RoadItemGrabbedWhileBeingPushedBackIsPushedBackAgainWhenThrownOffTheRoad()
+		{
+			Managers();
+			Rooms(Scene.Type.Road);
+			var road = Obj("Road", Vector3.zero).AddComponent<PolygonCollider2D>();
+			road.isTrigger = true;
+			road.SetPath(0, new[] { new Vector2(-40, -4), new Vector2(5, -4), new Vector2(5, 2), new Vector2(-40, 2) });   // it ends at x 5
+			var bike = Item("Motorbike", new Vector3(1, -2, 0));
+			bike.isCar = true;
+			Look(Obj("Motorbike look", bike.transform.position, bike.transform));
+			bike.gameObject.AddComponent<RoadItem>().road = road;
+			ShowChildren(bike.transform);
+			Wake(road); Wake(bike);
+			Host.Step();
+
+			for (int i = 0; i < 2; i++)
+			{
+				Press(bike.transform.position);
+				DragTo(new Vector3(1, -2, 0), 20);
+				DragTo(new Vector3(4, -2, 0), 5);
+				Release();   // thrown to the right, past the end of the road
+				for (int frame = 0; frame < 60 && road.OverlapPoint(bike.transform.position); frame++)
+					Host.Step();
+				Assert.False(road.OverlapPoint(bike.transform.position));
+				Host.Seconds(0.15f);   // the push back is under way when it is taken again
+			}
+			Host.Seconds(1);
+			Assert.True(road.OverlapPoint(bike.transform.position));
+		}
+
+		[Fact]
 		public void DroppedThingFadesAwayItsDelayAfterItLastLanded()
 		{
 			Managers();

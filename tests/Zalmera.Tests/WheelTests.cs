@@ -99,6 +99,40 @@ namespace Zalmera.Tests
 		}
 
 		[Fact]
+		public void TireOnATiltedCarIsPumpedLevelAndAResetTireIsRoundAgain()
+		{
+			Garage();
+			var scanner = Scanner(new Vector3(-4, 3, 0), p.scannerSocket);
+			p.leftTire.carScanner = p.rightTire.carScanner = scanner;
+			// Fuller stages have lower colliders, so each pumping step levels the car.
+			for (int i = 0; i < 5; i++)
+				p.rightTire.airStages[i].polyOffset = -0.74f - 0.1f * (4 - i);
+			p.rightTire.BecameFlat();
+			p.car.transform.localEulerAngles = new Vector3(0, 0, -1.5f);   // as a flat right tyre tilts it
+			p.flatWheels.gameObject.SetActive(true);
+			Wake(scanner);
+			Host.Step();
+
+			Press(pump.transform.position);
+			DragTo(p.rightTire.transform.position);
+			for (int i = 0; i < 4; i++)
+			{
+				pump.CallPumpThick();
+				Host.Seconds(0.7f);
+			}
+			Release();
+			Assert.Equal(0, p.rightTire.flatCounter);
+			float tilt = p.car.transform.localEulerAngles.z;
+			Assert.True(tilt < 0.01f || tilt > 359.99f, "tilt " + tilt);
+
+			p.leftTire.BecameFlat();
+			p.car.ResetTires();   // as the car is sent away
+			Host.Seconds(0.5f);
+			Assert.Equal(0, p.leftTire.flatCounter);
+			Assert.True(p.leftTire.GetComponent<PickController>().isBall);
+		}
+
+		[Fact]
 		public void TireGunWorksOnlyOnOpenLifterAndLooseScrewBlinksUntilTightened()
 		{
 			Garage();
