@@ -199,7 +199,7 @@ namespace Zalmera
                             // centre to it.
                             clickOffset = (Vector2)transform.position - (Vector2)InputManager.Instance.GetMousePosition;
 
-                            lastCarPos = (Vector2)transform.position;
+                            lastCarPos = transform.position;
                             mouseDelta = Vector2.zero;
 
                             verifyCarPos = false;
@@ -268,7 +268,7 @@ namespace Zalmera
                             // volume and the release impulse.
                             mouseDelta = Vector2.Lerp(mouseDelta, deltaPos, 30 * Time.deltaTime);
 
-                            lastCarPos = (Vector2)transform.position;
+                            lastCarPos = transform.position;
 
                             // Facing flips only above 0.4 units per frame, which keeps small
                             // jitter from flipping the car. Negative x scale with carBack shown
@@ -493,7 +493,7 @@ namespace Zalmera
 
                                     ItsNotWorking();
 
-                                    SoundManager.Instance.Play(SoundManager.SoundType.Effect, (bool)sellSound ? sellSound.name : "no sound", 1, false, false, true);
+                                    SoundManager.Instance.Play(SoundManager.SoundType.Effect, sellSound ? sellSound.name : "no sound", 1, false, false, true);
                                     CarManager.Instance.leftCarSlot.GetComponentInParent<CarSlots>().carsForSelling.Add(this);
 
                                     // Returning skips the release impulse and road reparenting
@@ -520,7 +520,7 @@ namespace Zalmera
 
                                     ItsNotWorking();
 
-                                    SoundManager.Instance.Play(SoundManager.SoundType.Effect, (bool)sellSound ? sellSound.name : "no sound", 1, false, false, true);
+                                    SoundManager.Instance.Play(SoundManager.SoundType.Effect, sellSound ? sellSound.name : "no sound", 1, false, false, true);
                                     CarManager.Instance.rigthCarSlot.GetComponentInParent<CarSlots>().carsForSelling.Add(this);
 
                                     return;

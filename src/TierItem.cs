@@ -141,9 +141,8 @@ namespace Zalmera {
         }
 
         private void HandleWasAccepted(Container con) {
-            // Sponge, right hand and trolley socket do not move mud; the cast to int compares the
-            // same enum values as the other checks.
-            if ((int)con.tagName == (int)TagName.Sponge || con.tagName == TagName.CharHandR || con.tagName == TagName.TrolleySocket) return;
+            // Sponge, right hand and trolley socket do not move mud.
+            if (con.tagName == TagName.Sponge || con.tagName == TagName.CharHandR || con.tagName == TagName.TrolleySocket) return;
             // A full tyre put back on a car that has no flat tyre left repairs its flat wheels.
             if (GetComponentInParent<CarTest>().flatWheels.gameObject.activeSelf && !Array.Exists(GetComponentInParent<CarTest>().GetComponentsInChildren<TierItem>(), t => t.isFlat)) ChangeTire();
 
@@ -194,7 +193,7 @@ namespace Zalmera {
         }
 
         private void HandleWasRemoved(Container con) {
-            if ((int)con.tagName == (int)TagName.Sponge || con.tagName == TagName.CharHandR) return;
+            if (con.tagName == TagName.Sponge || con.tagName == TagName.CharHandR) return;
 
             // Mud returns to the wheel only if the car-side mud sprite, its parent and
             // shouldBeDirty all still hold; washing the car mud off beforehand leaves the wheel
@@ -218,7 +217,7 @@ namespace Zalmera {
         }
 
         private void HandleWasDiscarded(Container con) {
-            if ((int)con.tagName == (int)TagName.Sponge || con.tagName == TagName.CharHandR) return;
+            if (con.tagName == TagName.Sponge || con.tagName == TagName.CharHandR) return;
 
             if (onCarMud != null && onCarMud.GetComponentInChildren<SpriteRenderer>(true).gameObject.activeSelf && shouldBeDirty &&
                 onCarMud.transform.parent.gameObject.activeSelf) {
