@@ -54,7 +54,7 @@ namespace Zalmera
         public AudioClip withoutEngingeSound;
         public AudioClip startEngine;
         public AudioClip sellSound;
-        AudioController ac1, ac2;
+        AudioController engineAudio, driveAudio;
 
         Rigidbody2D rigidBody;
         PickController pc;
@@ -108,11 +108,11 @@ namespace Zalmera
 			// init sounds
 			if (engineSound != null)
             {
-                ac1 = SoundManager.Instance.Init(SoundManager.SoundType.Effect, engineSound ? engineSound.name : "no sound", 1, true, transform, true);
+                engineAudio = SoundManager.Instance.Init(SoundManager.SoundType.Effect, engineSound ? engineSound.name : "no sound", 1, true, transform, true);
             }
             if (withoutEngingeSound != null)
             {
-                ac2 = SoundManager.Instance.Init(SoundManager.SoundType.Effect, withoutEngingeSound ? withoutEngingeSound.name : "no sound", 1, true, transform, true);
+                driveAudio = SoundManager.Instance.Init(SoundManager.SoundType.Effect, withoutEngingeSound ? withoutEngingeSound.name : "no sound", 1, true, transform, true);
             }
 
             carZ = transform.position.z;
@@ -162,9 +162,9 @@ namespace Zalmera
                             if (!isSoundPlaying)
                             {
                                 isSoundPlaying = true;
-                                if (ac2 != null)
+                                if (driveAudio != null)
                                 {
-                                    ac2.Play();
+                                    driveAudio.Play();
                                 }
                             }
 
@@ -297,9 +297,9 @@ namespace Zalmera
                                 }
                             }
 
-                            if (ac2 != null)
+                            if (driveAudio != null)
                             {
-                                ac2.Volume = Mathf.Abs(mouseDelta.x);
+                                driveAudio.Volume = Mathf.Abs(mouseDelta.x);
                             }
 
                             // Input.mousePosition is in pixels. Within 10% of either screen edge
@@ -381,9 +381,9 @@ namespace Zalmera
                                         verifyCarPos = false;
                                         inLeftSocket = true;
 
-                                        if (ac2 != null)
+                                        if (driveAudio != null)
                                         {
-                                            ac2.Volume = 0;
+                                            driveAudio.Volume = 0;
                                         }
                                     }
                                     else
@@ -423,9 +423,9 @@ namespace Zalmera
                                         verifyCarPos = false;
                                         inRightSocket = true;
 
-                                        if (ac2 != null)
+                                        if (driveAudio != null)
                                         {
-                                            ac2.Volume = 0;
+                                            driveAudio.Volume = 0;
                                         }
                                     }
                                     else
@@ -560,9 +560,9 @@ namespace Zalmera
 
                                     isSoundPlaying = false;
 
-                                    if (ac2 != null)
+                                    if (driveAudio != null)
                                     {
-                                        ac2.Stop();
+                                        driveAudio.Stop();
                                     }
                                 }
                             }
@@ -599,9 +599,9 @@ namespace Zalmera
             rotateRims = false;
             verifyCarPos = false;
 
-            if (ac2 != null)
+            if (driveAudio != null)
             {
-                ac2.Volume = 0;
+                driveAudio.Volume = 0;
             }
         }
 
@@ -652,24 +652,24 @@ namespace Zalmera
         public void ItsNotWorking()
         {
             carSmoke.Stop();
-            if (ac1 != null)
+            if (engineAudio != null)
             {
-                ac1.Stop();
+                engineAudio.Stop();
             }
         }
 
         public void ItsWorking()
         {
             carSmoke.Play();
-            if (ac1 != null)
+            if (engineAudio != null)
             {
-                ac1.Play();
+                engineAudio.Play();
             }
 
             // Engine volume is fixed at 0.5 while someone drives.
-            if (ac1 != null)
+            if (engineAudio != null)
             {
-                ac1.Volume = 0.5f;
+                engineAudio.Volume = 0.5f;
             }
         }
 
@@ -716,9 +716,9 @@ namespace Zalmera
 
                     isSoundPlaying = false;
 
-                    if (ac2 != null)
+                    if (driveAudio != null)
                     {
-                        ac2.Stop();
+                        driveAudio.Stop();
                     }
 
                     rigidBody.velocity = Vector2.zero;
@@ -806,9 +806,9 @@ namespace Zalmera
                 // verifyCarPos and the limit push-backs for this release, then clears the flag.
                 InputManager.Instance.SimulateMUp();
 
-                if (ac2 != null)
+                if (driveAudio != null)
                 {
-                    ac2.Volume = 0;
+                    driveAudio.Volume = 0;
                 }
 
                 UpdateScale();
@@ -831,9 +831,9 @@ namespace Zalmera
             // reaches HandleMouseUp.
             InputManager.Instance.SimulateMUp();
 
-            if (ac2 != null)
+            if (driveAudio != null)
             {
-                ac2.Volume = 0;
+                driveAudio.Volume = 0;
             }
 
             inCarDealerShip = false;
@@ -841,9 +841,9 @@ namespace Zalmera
             transform.SetParent(road.transform.parent);
             rigidBody.velocity = Vector2.zero;
 
-            if (ac2 != null)
+            if (driveAudio != null)
             {
-                ac2.Volume = 0;
+                driveAudio.Volume = 0;
             }
 
             // Fixed drop-off spot in the road scene's local space, used every time the car leaves
@@ -945,10 +945,10 @@ namespace Zalmera
             inCarDealerShip = true;
 
             // The drive sound runs muted; dragging then raises its volume.
-            if (ac2 != null)
+            if (driveAudio != null)
             {
-                ac2.Play();
-                ac2.Volume = 0;
+                driveAudio.Play();
+                driveAudio.Volume = 0;
             }
 
             // The engine runs again at purchase if someone is already in the driver's seat.
@@ -1056,9 +1056,9 @@ namespace Zalmera
                 GetComponentInChildren<GasHole>().HandleMouseDown();
             }
 
-            if (ac2 != null)
+            if (driveAudio != null)
             {
-                ac2.Volume = 0;
+                driveAudio.Volume = 0;
             }
 
             rotateRims = false;
@@ -1330,10 +1330,10 @@ namespace Zalmera
                     }
                 }
 
-                if (ac2 != null)
+                if (driveAudio != null)
                 {
                     // Volume follows speed: a velocity of 10 gives 0.5.
-                    ac2.Volume = Mathf.Abs(rigidBody.velocity.x / 20);
+                    driveAudio.Volume = Mathf.Abs(rigidBody.velocity.x / 20);
                 }
 
                 // A nearly stopped car (|vx| at most 0.1) ends the roll. Outside the limits,
@@ -1349,9 +1349,9 @@ namespace Zalmera
 
                     isSoundPlaying = false;
 
-                    if (ac2 != null)
+                    if (driveAudio != null)
                     {
-                        ac2.Stop();
+                        driveAudio.Stop();
                     }
                 }
             }
