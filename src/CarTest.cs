@@ -87,7 +87,7 @@ namespace Zalmera
 
         PickController character;
 
-        float CarOverDiference;
+        float lastOverTime;
         float OverTimer;
 
         bool isSnapped;
@@ -605,9 +605,9 @@ namespace Zalmera
             }
         }
 
-        void HandleReceived(PickController pc)
+        void HandleReceived(PickController occupant)
         {
-            character = pc;
+            character = occupant;
             // A click on the occupant shuts the engine. The handler removes itself so a later
             // occupant does not stack subscriptions.
             character.OnMouseDown += CharHandleMouseDown;
@@ -627,7 +627,7 @@ namespace Zalmera
             }
         }
 
-        void HandleRemoved(PickController pc)
+        void HandleRemoved(PickController occupant)
         {
             ItsNotWorking();
             if (character != null)
@@ -679,13 +679,13 @@ namespace Zalmera
             // layerMaskForObs.
             RaycastHit2D[] allHits = Physics2D.RaycastAll(tier.position + new Vector3(0, -1.0f, 0), Vector2.down, 0.0f, layerMaskForObs);
 
-            MakeFlatTiers TierScript = null;
+            MakeFlatTiers flatScript = null;
             MakeDirt dirtScript = null;
             foreach (RaycastHit2D hit in allHits)
             {
                 if (hit.transform.GetComponent<MakeFlatTiers>() != null)
                 {
-                    TierScript = hit.transform.GetComponent<MakeFlatTiers>();
+                    flatScript = hit.transform.GetComponent<MakeFlatTiers>();
                 }
 
                 if (hit.transform.GetComponent<MakeDirt>() != null)
@@ -696,7 +696,7 @@ namespace Zalmera
 
             // A new flat happens only if no tyre on the car is already flat, so one flat at a
             // time.
-            if (TierScript != null)
+            if (flatScript != null)
             {
                 flatTiers = false;
 
@@ -712,7 +712,7 @@ namespace Zalmera
 
                 if (!flatTiers)
                 {
-                    TierScript.StartExplodeEffect();
+                    flatScript.StartExplodeEffect();
 
                     isSoundPlaying = false;
 
@@ -742,7 +742,7 @@ namespace Zalmera
                     flatWheels.gameObject.SetActive(true);
 
                     // Destroying the obstacle keeps it from flattening a tyre again.
-                    Destroy(TierScript.gameObject);
+                    Destroy(flatScript.gameObject);
                 }
             }
 
@@ -786,11 +786,11 @@ namespace Zalmera
             // Hover timer for the dealership button. A gap of more than 0.5 s since the last call
             // restarts the count, so the car must stay over the button for 0.8 s of drag frames in
             // a row.
-            if (Time.time - CarOverDiference > 0.5f)
+            if (Time.time - lastOverTime > 0.5f)
             {
                 OverTimer = 0.0f;
             }
-            CarOverDiference = Time.time;
+            lastOverTime = Time.time;
             OverTimer += Time.deltaTime;
 
             if (OverTimer >= 0.8f)
@@ -1155,14 +1155,14 @@ namespace Zalmera
             }
         }
 
-        void HandleRemovedRightTire(PickController pc)
+        void HandleRemovedRightTire(PickController tire)
         {
-            lastRightTire = pc;
+            lastRightTire = tire;
         }
 
-        void HandleRemovedLeftTire(PickController pc)
+        void HandleRemovedLeftTire(PickController tire)
         {
-            lastLeftTire = pc;
+            lastLeftTire = tire;
         }
 
         public void ResetTires(bool putTires = false)
@@ -1195,8 +1195,8 @@ namespace Zalmera
                 }
             }
 
-            TierItem[] flatTiers = GetComponentsInChildren<TierItem>();
-            foreach (TierItem t in flatTiers)
+            TierItem[] tierItems = GetComponentsInChildren<TierItem>();
+            foreach (TierItem t in tierItems)
             {
                 t.ResetRim();
                 if (t.isFlat)
