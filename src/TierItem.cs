@@ -264,9 +264,9 @@ namespace Zalmera {
             GetComponent<Rigidbody2D>().isKinematic = true;
         }
 
-        public void EnableChanging(bool yes) {
-            pc.disableMove = !yes;
-            GetComponent<BoxCollider2D>().enabled = yes;
+        public void EnableChanging(bool enable) {
+            pc.disableMove = !enable;
+            GetComponent<BoxCollider2D>().enabled = enable;
         }
 
         IEnumerator FlatTireLift(bool inAir) {
