@@ -527,7 +527,6 @@ namespace Zalmera
                                 }
                             }
 
-                            float mag = mouseDelta.magnitude;
                             if (Mathf.Abs(mouseDelta.x) != 0)
                             {
                                 if (!onlySimulate)
