@@ -23,8 +23,8 @@ namespace Zalmera {
 		/// Requires a non-null character. Returns true only when the character's type is in the
 		/// list, so an empty list rejects everything.
 		/// </summary>
-		bool Ok(CharController.CharacterType[] ch) {
-			foreach (var item in ch) {
+		bool Ok(CharController.CharacterType[] compatibleTypes) {
+			foreach (var item in compatibleTypes) {
 				if (item == character.CharType)
 					return true;
 			}
@@ -84,16 +84,16 @@ namespace Zalmera {
 		/// <summary>
 		/// onAdd fires before the fit check, so it also fires for items that are then rejected.
 		/// </summary>
-		public void HandleContainerReceivedObject(PickController obj) {
+		public void HandleContainerReceivedObject(PickController item) {
 			if (onAdd != null)
 				onAdd.Invoke ();
 
-			ClothSetup newC =  obj.GetComponent<ClothSetup> () ;
+			ClothSetup newCloth =  item.GetComponent<ClothSetup> () ;
 
 			if (character != null) {
-				if (Ok(newC.compattible_character)) {
+				if (Ok(newCloth.compattible_character)) {
 					
-					newC.setShoeZPosition ();
+					newCloth.setShoeZPosition ();
 
 					// The old outfit is folded, its position stored and discarded before
 					// current_outfit is overwritten. Otherwise the reference to it would be lost.
@@ -106,7 +106,7 @@ namespace Zalmera {
 							StartCoroutine (drop (current_outfit));
 
 					}
-					current_outfit = newC;
+					current_outfit = newCloth;
 					SoundManager.Instance.Play (SoundManager.SoundType.Effect, "put on clothes - generic op1");
 
 					// The layout follows the wearer's current stance. Any other stance leaves the
@@ -129,11 +129,11 @@ namespace Zalmera {
 				} else {
 
 					// A non-fitting item is discarded and folded. current_outfit stays as it was.
-					container.Discard (obj);
+					container.Discard (item);
 
-					newC.FoldedSetup (ren.sortingOrder);
+					newCloth.FoldedSetup (ren.sortingOrder);
 					if (removeAnim == true)
-						StartCoroutine (drop(obj.GetComponent<ClothSetup> ()));
+						StartCoroutine (drop(item.GetComponent<ClothSetup> ()));
 				}
 			} //end if character not null
 			else {
@@ -148,12 +148,12 @@ namespace Zalmera {
 					if (removeAnim == true)
 						StartCoroutine (drop (current_outfit));
 				} else if(container.tagName!=TagName.Mannequin) {
-					current_outfit = newC;
+					current_outfit = newCloth;
 					current_outfit.StandingSetup (ren.sortingOrder , CharController.CharacterType.BABAYGIRL);
 				} else if(container.tagName==TagName.Mannequin) {
 					// A mannequin lays the new item out with the BABAYGIRL standing layout without
 					// keeping it as current_outfit.
-					newC.StandingSetup (ren.sortingOrder,CharController.CharacterType.BABAYGIRL);
+					newCloth.StandingSetup (ren.sortingOrder,CharController.CharacterType.BABAYGIRL);
 				}
 
 
@@ -234,18 +234,18 @@ namespace Zalmera {
 		/// container's dropPoint height.
 		/// </summary>
 		public IEnumerator drop(ClothSetup currentCloth) {
-			var character = GetComponentInParent<PolygonCollider2D> ().GetComponent<PickController> ();
+			var owner = GetComponentInParent<PolygonCollider2D> ().GetComponent<PickController> ();
 
 			var startPosition = currentCloth.transform.position.y;
 			float targetPosition;
 
-			if (character.GetComponentInParent<Container> () == null) {
-				targetPosition = character.transform.position.y + character.PolyCollBasePoint - currentCloth.GetComponent<PickController> ().PolyCollBasePoint;
+			if (owner.GetComponentInParent<Container> () == null) {
+				targetPosition = owner.transform.position.y + owner.PolyCollBasePoint - currentCloth.GetComponent<PickController> ().PolyCollBasePoint;
 			} else {
-				var cont = character.GetComponentInParent<Container> ();
+				var cont = owner.GetComponentInParent<Container> ();
 				var sr = GetComponentInChildren<SpriteRenderer> ();
 				targetPosition = cont.transform.position.y + cont.dropPoint.y;
-				print ("name " + this.name + " c name " + character.name + " " + cont.dropPoint.y);
+				print ("name " + this.name + " c name " + owner.name + " " + cont.dropPoint.y);
 			}
 
 			//fell falling animation
@@ -257,11 +257,11 @@ namespace Zalmera {
 				yield return null;
 			}
 
-			var colliderBasePoint = (Vector2)(character.GetComponent<PolygonCollider2D> ().bounds.center) - new Vector2(0,character.GetComponent<PolygonCollider2D>().bounds.extents.y);
+			var colliderBasePoint = (Vector2)(owner.GetComponent<PolygonCollider2D> ().bounds.center) - new Vector2(0,owner.GetComponent<PolygonCollider2D>().bounds.extents.y);
 
 			var floorCol = Physics2D.OverlapPoint (colliderBasePoint, LayerMask.GetMask("L_FREEZE"));
 			GetComponent<Rigidbody2D> ().isKinematic = true;
-			character.onFreezeLayer = true;
+			owner.onFreezeLayer = true;
 
 
 			// Sets the exact target, since the last frame of the loop can stop short of it.

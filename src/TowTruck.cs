@@ -158,9 +158,9 @@ namespace Zalmera
 			{
 				if (car.GetComponentInParent<Container>() == null)
 				{
-					foreach (var i in car.GetComponentsInChildren<TierItem>())
+					foreach (var tire in car.GetComponentsInChildren<TierItem>())
 					{
-						if (i.isFlat && !brokenCars.Contains(car) && car.GetComponentInParent<Container>() == null)
+						if (tire.isFlat && !brokenCars.Contains(car) && car.GetComponentInParent<Container>() == null)
 						{
 							brokenCars.Add(car);
 						}
@@ -191,13 +191,13 @@ namespace Zalmera
 		/// </summary>
 		private void RotateRims()
 		{
-			foreach (var i in GetComponentsInChildren<CircleCollider2D>())
+			foreach (var rim in GetComponentsInChildren<CircleCollider2D>())
 			{
-				if (i.GetComponentInParent<CarTest>() != null)
+				if (rim.GetComponentInParent<CarTest>() != null)
 				{
 					return;
 				}
-				i.transform.localEulerAngles = new Vector3(0f, 0f, -transform.position.x * 25);
+				rim.transform.localEulerAngles = new Vector3(0f, 0f, -transform.position.x * 25);
 			}
 			return;
 		}
