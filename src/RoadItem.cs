@@ -16,7 +16,7 @@ namespace Zalmera
 		public List<SpriteRenderer> spritesToPaint;
 		public List<float> counters = new List<float>();
 		public AudioClip draggingSound;
-		private AudioController ac1 = null;
+		private AudioController dragAudio = null;
         private Rigidbody2D rigidBody;
 		public bool verifyCarPos;
 		private bool isMoving;
@@ -35,7 +35,7 @@ namespace Zalmera
 		void Start()
 		{
 			if (draggingSound != null) {
-				ac1 = SoundManager.Instance.Init(SoundManager.SoundType.Effect, draggingSound ? draggingSound.name : "no sound", 1f, true, transform, true);
+				dragAudio = SoundManager.Instance.Init(SoundManager.SoundType.Effect, draggingSound ? draggingSound.name : "no sound", 1f, true, transform, true);
 			}
 			pc = GetComponent<PickController> ();
 			rigidBody = GetComponent<Rigidbody2D> ();
@@ -56,8 +56,8 @@ namespace Zalmera
         {
 			if (!isSoundPlaying) {
 				isSoundPlaying = true;
-				if(ac1 != null){
-					ac1.Play ();
+				if(dragAudio != null){
+					dragAudio.Play ();
 				}
 			}
 			// Limits come from the selected scene. If none matches, the previous limits stay.
@@ -138,9 +138,9 @@ namespace Zalmera
 				mouseDelta = Vector2.zero;
 				screenMoved = false;
 			}
-			if (ac1 != null)
+			if (dragAudio != null)
 			{
-				ac1.Volume = Mathf.Abs (mouseDelta.x);
+				dragAudio.Volume = Mathf.Abs (mouseDelta.x);
 			}
 		}
 
@@ -163,8 +163,8 @@ namespace Zalmera
 					StartCoroutine(PushBack (new Vector3(leftLimit.x, transform.position.y, transform.position.z)));
 				}
 				isSoundPlaying = false;
-				if (ac1 != null) {
-					ac1.Stop ();
+				if (dragAudio != null) {
+					dragAudio.Stop ();
 				}
 			}
 		}
@@ -258,9 +258,9 @@ namespace Zalmera
 						StartCoroutine(PushBack(new Vector3(lastPosInScene.x, transform.position.y, transform.position.z)));
 					}
 				}
-				if (ac1 != null) {
+				if (dragAudio != null) {
 					// Volume follows speed, reaching 1 at 20 units per second.
-					ac1.Volume = Mathf.Abs (rigidBody.velocity.x / 20f);
+					dragAudio.Volume = Mathf.Abs (rigidBody.velocity.x / 20f);
 				}
 				// Below 0.1 the throw counts as finished. A car left outside the limits gets a
 				// corrective impulse.
@@ -274,8 +274,8 @@ namespace Zalmera
 				}
 				if (Mathf.Abs (rigidBody.velocity.x) <= 0.5f) {
 					isSoundPlaying = false;
-					if (ac1 != null) {
-						ac1.Stop ();
+					if (dragAudio != null) {
+						dragAudio.Stop ();
 					}
 				}
 			}

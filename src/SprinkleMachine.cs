@@ -13,8 +13,8 @@ namespace Zalmera
 		public AudioClip waterFillingSound;
 		public AudioClip handleSound;
 
-		private AudioController ac1;
-		private AudioController ac2;
+		private AudioController fillingAudio;
+		private AudioController handleAudio;
 		private float decrementValue = .495f;
 		private bool handleIsRotating;
 		private int sprays;
@@ -26,8 +26,8 @@ namespace Zalmera
 			
 		private void Start()
 		{
-			ac1 = SoundManager.Instance.Init(SoundManager.SoundType.Effect, waterFillingSound ? waterFillingSound.name : "no sound", 1, true, transform, true);
-			ac2 = SoundManager.Instance.Init(SoundManager.SoundType.Effect, handleSound ? handleSound.name : "no sound", 1, true, transform, true);
+			fillingAudio = SoundManager.Instance.Init(SoundManager.SoundType.Effect, waterFillingSound ? waterFillingSound.name : "no sound", 1, true, transform, true);
+			handleAudio = SoundManager.Instance.Init(SoundManager.SoundType.Effect, handleSound ? handleSound.name : "no sound", 1, true, transform, true);
 
 			waterMachineHandle.OnMouseDown += HandleMouseDown;
 			startPosWaterLevel = waterLevel.transform.localPosition;
@@ -65,7 +65,7 @@ namespace Zalmera
 
 		private IEnumerator FillWaterLevel()
 		{
-			ac1.Play();
+			fillingAudio.Play();
 
 			// Refill duration scales with the missing levels at 0.4 s each, e.g. level 2 gives 3
 			// levels and 1.2 s. The caller only starts a refill below 5, so this is never zero
@@ -90,7 +90,7 @@ namespace Zalmera
 			waterLevel.transform.localPosition = toPos;
 
 			StartCoroutine(BackRotateWaterMachineHandle());
-			ac1.Stop();
+			fillingAudio.Stop();
 		}
 		
 		private IEnumerator PlayWaterEffects()
@@ -204,7 +204,7 @@ namespace Zalmera
 
 		private IEnumerator RotateWaterMachineHandle()
 		{
-			ac2.Play();
+			handleAudio.Play();
 			handleIsRotating = true;
 			var from = waterMachineHandle.transform.GetChild(0).localEulerAngles;
 			var to = new Vector3(0, 0, -180f);
@@ -219,12 +219,12 @@ namespace Zalmera
 			waterMachineHandle.transform.GetChild(0).localEulerAngles = to;
 
 			StartCoroutine(FillWaterLevel());
-			ac2.Stop();
+			handleAudio.Stop();
 		}
 
 		private IEnumerator BackRotateWaterMachineHandle()
 		{
-			ac2.Play();
+			handleAudio.Play();
 			var from = waterMachineHandle.transform.GetChild(0).localEulerAngles;
 			// The handle turns to 360 rather than back to 0, so the Lerp runs forward through the
 			// full turn.
@@ -240,7 +240,7 @@ namespace Zalmera
 			waterMachineHandle.transform.GetChild(0).localEulerAngles = to;
 			// A spray started during the refill keeps the handle locked until it ends.
 			handleIsRotating = sprays > 0;
-			ac2.Stop();
+			handleAudio.Stop();
 		}
 	}
 }
