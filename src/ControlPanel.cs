@@ -224,14 +224,14 @@ namespace Zalmera
             if (button.stageNr < 5)
             {
 
-                foreach (ControlPanelModes button2 in transform.GetComponentsInChildren<ControlPanelModes>())
+                foreach (ControlPanelModes stageButton in transform.GetComponentsInChildren<ControlPanelModes>())
                 {
-					button2.GetComponent<PolygonCollider2D>().enabled = false;
-                    if (button2.stageNr == button.stageNr+1)
+					stageButton.GetComponent<PolygonCollider2D>().enabled = false;
+                    if (stageButton.stageNr == button.stageNr+1)
                     {
                         // This selects the next stage's button as if it had been clicked. The red
                         // button starts blinking 5 s later to prompt another start press.
-                        button2.HandleMouseDown();
+                        stageButton.HandleMouseDown();
                         Invoke("TurnOnRedButton", 5f);
                     }
                 }
@@ -240,9 +240,9 @@ namespace Zalmera
             {
 
                 StartCoroutine(PlayDeActivateAnimation(button));
-				foreach (ControlPanelModes button2 in transform.GetComponentsInChildren<ControlPanelModes>())
+				foreach (ControlPanelModes stageButton in transform.GetComponentsInChildren<ControlPanelModes>())
                 {
-					button2.GetComponent<PolygonCollider2D>().enabled = true;
+					stageButton.GetComponent<PolygonCollider2D>().enabled = true;
                 }
             }
 

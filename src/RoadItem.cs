@@ -102,9 +102,9 @@ namespace Zalmera
 				transform.position = new Vector3 (transform.position.x, posY, transform.position.z);
 			}
 
-			Vector2 delta2 = transform.position - (Vector3)lastCarPos;
+			Vector2 frameDelta = transform.position - (Vector3)lastCarPos;
 			// Smoothed movement per frame, used for facing, sound volume and the release throw.
-			mouseDelta = Vector2.Lerp (mouseDelta, delta2, 30f * Time.deltaTime);
+			mouseDelta = Vector2.Lerp (mouseDelta, frameDelta, 30f * Time.deltaTime);
 			lastCarPos = transform.position;
 			// Positive x scale while moving left, negative while moving right.
 			if (mouseDelta.x < 0) {
@@ -236,13 +236,13 @@ namespace Zalmera
 		void Update()
 		{
 			if (rotateRims) {
-				foreach (CircleCollider2D cols in GetComponentsInChildren<CircleCollider2D>()) {
+				foreach (CircleCollider2D rim in GetComponentsInChildren<CircleCollider2D>()) {
 					if (transform.localScale.x > 0) {
 						// Rim angle follows x position at 25 degrees per unit, mirrored with
 						// facing.
-						cols.transform.localEulerAngles = new Vector3 (0f, 0f, -transform.position.x * 25f);
+						rim.transform.localEulerAngles = new Vector3 (0f, 0f, -transform.position.x * 25f);
 					} else {
-						cols.transform.localEulerAngles = new Vector3 (0f, 0f, transform.position.x * 25f);
+						rim.transform.localEulerAngles = new Vector3 (0f, 0f, transform.position.x * 25f);
 					}
 				}
 			}

@@ -144,9 +144,9 @@ namespace Zalmera
 
 		private IEnumerator StopCarBubble()
 		{
-			var car2 = car.GetComponentInChildren<WaterEffectsController>();
+			var carWaterEffects = car.GetComponentInChildren<WaterEffectsController>();
 
-			car2.CancelInvoke();
+			carWaterEffects.CancelInvoke();
 
 			// Soap is swapped for water one child group at a time, half a second apart, for
 			// children 0 to 3.

@@ -119,11 +119,11 @@ namespace Zalmera
 
 		public static string SerializeObject<T>(T objectToSerialize)
 		{
-			BinaryFormatter bF = new BinaryFormatter();
+			BinaryFormatter formatter = new BinaryFormatter();
 			MemoryStream memStream = new MemoryStream();
 			try
 			{
-				bF.Serialize(memStream, objectToSerialize);
+				formatter.Serialize(memStream, objectToSerialize);
 				// ToArray ignores Position, so this reset has no effect on the result.
 				memStream.Position = 0;
 				return Convert.ToBase64String(memStream.ToArray());
@@ -137,12 +137,12 @@ namespace Zalmera
 		}
 		public static T DeserializeObject<T>(string str) 
 		{
-			BinaryFormatter bF = new BinaryFormatter();
+			BinaryFormatter formatter = new BinaryFormatter();
 			byte[] stringBytes = Convert.FromBase64String(str);
 			MemoryStream memStream = new MemoryStream(stringBytes, 0, stringBytes.Length);
 			try
 			{
-				object obj = bF.Deserialize(memStream);
+				object obj = formatter.Deserialize(memStream);
 				return (T)obj;
 			}
 			finally
