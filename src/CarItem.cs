@@ -73,7 +73,7 @@ namespace Zalmera
 								// With an onCarObject prefab, a half-transparent copy is spawned
 								// per matching slot as a marker instead of showing the slot
 								// sprite.
-								GameObject go = Instantiate(onCarObject, con.transform.position, Quaternion.identity, con.transform.parent) as GameObject;
+								GameObject go = Instantiate(onCarObject, con.transform.position, Quaternion.identity, con.transform.parent);
 								indicatorObjects.Add(go);
 								go.SetActive(true);
 								foreach (SpriteRenderer sprite in go.GetComponentsInChildren<SpriteRenderer>())
@@ -139,7 +139,7 @@ namespace Zalmera
 								}
 								else
 								{
-									GameObject go = Instantiate(onCarObject, con.transform.position, Quaternion.identity, con.transform.parent) as GameObject;
+									GameObject go = Instantiate(onCarObject, con.transform.position, Quaternion.identity, con.transform.parent);
 									indicatorObjects.Add(go);
 									go.SetActive(true);
 									foreach (SpriteRenderer sprite in go.GetComponentsInChildren<SpriteRenderer>())

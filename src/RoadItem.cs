@@ -76,7 +76,7 @@ namespace Zalmera
 			StopAllCoroutines ();
 			isMoving = false;
 			// Keeps the grabbed point under the finger instead of snapping the car's centre to it.
-			clickOffset = transform.position - (Vector3)InputManager.Instance.GetMousePosition;
+			clickOffset = transform.position - InputManager.Instance.GetMousePosition;
 			lastCarPos = transform.position;
 			mouseDelta = Vector2.zero;
 			verifyCarPos = false;
