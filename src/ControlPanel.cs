@@ -59,8 +59,7 @@ namespace Zalmera
 						}
 					} else if (button.machineToActivate.GetComponent<ScrubberMachine>() != null) {
 						StartCoroutine(PlayStartAnimation(button));
-                        ScrubberMachine scrubberMachine = button.machineToActivate.GetComponent<ScrubberMachine>();
-						scrubberMachine.StartRotationOfScrubber ();
+						button.machineToActivate.GetComponent<ScrubberMachine>().StartRotationOfScrubber ();
                     } else if (button.machineToActivate.GetComponent<SprinkleMachine>() != null) {
                         SprinkleMachine sprinkler = button.machineToActivate.GetComponent<SprinkleMachine>();
                         // An empty water level skips the start, the same as the soap check.

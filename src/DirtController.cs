@@ -233,8 +233,7 @@ namespace Zalmera
                 sr.color = new Vector4(1, 1, 1, 1 - (Time.time - startTime) / 1.25f);
                 yield return null;
             }
-            float seconds = (6 - nrGroup) * .625f;
-            yield return new WaitForSeconds(seconds);
+            yield return new WaitForSeconds((6 - nrGroup) * .625f);
             startTime = Time.time;
             while (Time.time - startTime < .625f)
             {

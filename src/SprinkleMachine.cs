@@ -144,9 +144,7 @@ namespace Zalmera
 
 		private IEnumerator StopCarBubble()
 		{
-			var carWaterEffects = car.GetComponentInChildren<WaterEffectsController>();
-
-			carWaterEffects.CancelInvoke();
+			car.GetComponentInChildren<WaterEffectsController>().CancelInvoke();
 
 			// Soap is swapped for water one child group at a time, half a second apart, for
 			// children 0 to 3.

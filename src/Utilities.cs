@@ -93,8 +93,7 @@ namespace Zalmera
 		public static string[] SplitStringComma(string text)
 		{
 			// Keeps empty entries, so "a,,b" gives three items and "" gives one empty string.
-			string[] result = text.Split(new [] { ',' });
-			return result;
+			return text.Split(new [] { ',' });
 		}
 		/// <summary>
 		/// Splits the string comma.<returns>The string comma.</returns>
@@ -113,8 +112,7 @@ namespace Zalmera
 		{
 			// Linear map without clamping; e.g. 5 from 0..10 to 100..200 gives 150. Equal fromMin
 			// and fromMax divides by zero.
-			var resultValue = toMin + (value - fromMin) * (toMax - toMin) / (fromMax - fromMin);
-			return resultValue;
+			return toMin + (value - fromMin) * (toMax - toMin) / (fromMax - fromMin);
 		} 
 
 		public static string SerializeObject<T>(T objectToSerialize)
@@ -142,8 +140,7 @@ namespace Zalmera
 			MemoryStream memStream = new MemoryStream(stringBytes, 0, stringBytes.Length);
 			try
 			{
-				object obj = formatter.Deserialize(memStream);
-				return (T)obj;
+				return (T)formatter.Deserialize(memStream);
 			}
 			finally
 			{
