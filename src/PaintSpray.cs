@@ -164,7 +164,7 @@ namespace Zalmera
 			// can does not stack marks on one spot.
 			if(graffitiArea != null && Vector3.Distance(lastPos, transform.position + new Vector3(-1, 0, 0)) > 0.5f)
 			{
-				GameObject newGraffiti = (GameObject)Instantiate (graffiti, transform.position + new Vector3(-1, 0, 0), Quaternion.identity, graffitiArea.transform);
+				GameObject newGraffiti = Instantiate (graffiti, transform.position + new Vector3(-1, 0, 0), Quaternion.identity, graffitiArea.transform);
 				// Ends with z = -(childCount-1)/10, so the newest mark sits in front; with 4
 				// children z = -0.3.
 				for(int i=0; i< graffitiArea.transform.childCount; i++)

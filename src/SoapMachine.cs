@@ -135,7 +135,7 @@ namespace Zalmera
             foreach (ParticleSystem ps in car.soapEffects.GetChild(0).GetComponentsInChildren<ParticleSystem>())
             {
                 ps.Stop();
-                GameObject newPsGo = (GameObject)Instantiate(ps.gameObject, ps.transform.position, Quaternion.identity, ps.transform.parent);
+                GameObject newPsGo = Instantiate(ps.gameObject, ps.transform.position, Quaternion.identity, ps.transform.parent);
                 ChanegPsMaterial(newPsGo.GetComponent<ParticleSystem>());
                 newPsGo.GetComponent<ParticleSystem>().Play();
                 StartCoroutine(DestroyPsGo(ps));
@@ -144,7 +144,7 @@ namespace Zalmera
             foreach (ParticleSystem ps in car.soapEffects.GetChild(1).GetComponentsInChildren<ParticleSystem>())
             {
                 ps.Stop();
-                GameObject newPsGo = (GameObject)Instantiate(ps.gameObject, ps.transform.position, Quaternion.identity, ps.transform.parent);
+                GameObject newPsGo = Instantiate(ps.gameObject, ps.transform.position, Quaternion.identity, ps.transform.parent);
                 ChanegPsMaterial(newPsGo.GetComponent<ParticleSystem>());
                 newPsGo.GetComponent<ParticleSystem>().Play();
                 StartCoroutine(DestroyPsGo(ps));
@@ -153,7 +153,7 @@ namespace Zalmera
             foreach (ParticleSystem ps in car.soapEffects.GetChild(2).GetComponentsInChildren<ParticleSystem>())
             {
                 ps.Stop();
-                GameObject newPsGo = (GameObject)Instantiate(ps.gameObject, ps.transform.position, Quaternion.identity, ps.transform.parent);
+                GameObject newPsGo = Instantiate(ps.gameObject, ps.transform.position, Quaternion.identity, ps.transform.parent);
                 ChanegPsMaterial(newPsGo.GetComponent<ParticleSystem>());
                 newPsGo.GetComponent<ParticleSystem>().Play();
                 StartCoroutine(DestroyPsGo(ps));
@@ -162,7 +162,7 @@ namespace Zalmera
             foreach (ParticleSystem ps in car.soapEffects.GetChild(3).GetComponentsInChildren<ParticleSystem>())
             {
                 ps.Stop();
-                GameObject newPsGo= (GameObject)Instantiate(ps.gameObject, ps.transform.position, Quaternion.identity, ps.transform.parent);
+                GameObject newPsGo= Instantiate(ps.gameObject, ps.transform.position, Quaternion.identity, ps.transform.parent);
                 ChanegPsMaterial(newPsGo.GetComponent<ParticleSystem>());
                 newPsGo.GetComponent<ParticleSystem>().Play();
                 StartCoroutine(DestroyPsGo(ps));

@@ -46,7 +46,7 @@ namespace Zalmera
 			
 			rigidBody.velocity = Vector2.zero;
 			clickOffset = (Vector2)transform.position - (Vector2)InputManager.Instance.GetMousePosition;
-			lastPos = (Vector2)transform.position;
+			lastPos = transform.position;
 			mouseDelta = Vector2.zero;
 
 			ac.Play();
@@ -72,7 +72,7 @@ namespace Zalmera
 			Vector2 speed = (Vector2)transform.position - lastPos;
 			// Smoothed step per frame; it sets the drag-sound volume and the throw on release.
 			mouseDelta = Vector2.Lerp(mouseDelta, speed, 30 * Time.deltaTime);
-			lastPos = (Vector2)transform.position;
+			lastPos = transform.position;
 			ac.Volume = Mathf.Abs(mouseDelta.x);
 		}
 
