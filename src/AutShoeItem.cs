@@ -141,12 +141,12 @@ namespace Zalmera
 			if (hit.collider == null) {
 				hit = Physics2D.Raycast (pc.PolyColliderObj.bounds.min, Vector2.up, Mathf.Infinity, pc.interactLayers);
 				// With nothing below, the collider bottom is placed at world y 0. For example,
-				// pivot y 2 and bottom 1.4 give s = 0.6, so the new pivot y is 0.6. A negative gap
+				// pivot y 2 and bottom 1.4 give pivotAboveBottom = 0.6, the new pivot y. A negative value
 				// uses 0.3 instead.
-				var s = transform.position.y - pc.PolyColliderObj.bounds.min.y;
-				if (s < 0)
-					s = 0.3f;
-				transform.position = new Vector3 (transform.position.x, s, transform.position.z);
+				var pivotAboveBottom = transform.position.y - pc.PolyColliderObj.bounds.min.y;
+				if (pivotAboveBottom < 0)
+					pivotAboveBottom = 0.3f;
+				transform.position = new Vector3 (transform.position.x, pivotAboveBottom, transform.position.z);
 			}
 		}
 

@@ -171,8 +171,8 @@ namespace Zalmera
 				{
 					if(graffitiArea.transform.GetChild(i) != null)
 					{
-						float ii = i;
-						newGraffiti.transform.localPosition = new Vector3(newGraffiti.transform.localPosition.x, newGraffiti.transform.localPosition.y, -ii/10);
+						float childIndex = i;
+						newGraffiti.transform.localPosition = new Vector3(newGraffiti.transform.localPosition.x, newGraffiti.transform.localPosition.y, -childIndex/10);
 					}
 				}
 				lastPos = transform.position + new Vector3(-1, 0, 0);

@@ -55,18 +55,18 @@ namespace Zalmera
 
 		void HandleMouseDrag ()
 		{
-			// Holds the x value despite its name; eased 10×deltaTime per frame toward the pointer
+			// The x position, eased 10×deltaTime per frame toward the pointer
 			// plus the grab offset.
-			float yPos = transform.position.x;
-			yPos = Mathf.Lerp(yPos, InputManager.Instance.GetMousePosition.x + clickOffset.x, Time.deltaTime * 10f);
+			float xPos = transform.position.x;
+			xPos = Mathf.Lerp(xPos, InputManager.Instance.GetMousePosition.x + clickOffset.x, Time.deltaTime * 10f);
 
 			if(inAutoSupply)
 			{
-				transform.position = new Vector3(Mathf.Clamp(yPos, autoSupplyLimits.x, autoSupplyLimits.y), transform.position.y, transform.position.z);
+				transform.position = new Vector3(Mathf.Clamp(xPos, autoSupplyLimits.x, autoSupplyLimits.y), transform.position.y, transform.position.z);
 			}
 			else if(inGarage)
 			{
-				transform.position = new Vector3(Mathf.Clamp(yPos, garageLimits.x, garageLimits.y), transform.position.y, transform.position.z);
+				transform.position = new Vector3(Mathf.Clamp(xPos, garageLimits.x, garageLimits.y), transform.position.y, transform.position.z);
 			}
 
 			Vector2 speed = (Vector2)transform.position - lastPos;
