@@ -54,7 +54,7 @@ namespace Zalmera
         /// </summary>
         public Vector3 offset;
         private PickController pc;
-        private Container c;
+        private Container container;
         private int objectIndexToGenerated;
         public GameObject spawnedObj
         {
@@ -72,7 +72,7 @@ namespace Zalmera
             pc.OnMouseDown += HandleMouseDown;
             if (generateInThis == null)
                 generateInThis = transform;
-            c = generateInThis.GetComponent<Container>();
+            container = generateInThis.GetComponent<Container>();
 
             // An object placed in the box in the scene gets the same hooks as a spawned one. Only
             // the first child is checked.
@@ -184,7 +184,7 @@ namespace Zalmera
             // A spawn is skipped when the finite count is used up, when a container that takes one
             // object already holds one (unless the item goes to the hand), when spawnOnlyIfEmpty
             // finds any child, or while the cooldown runs.
-            if ((nrOfSpawns == 0 && !infiniteStack) || (c!=null && !c.AcceptMultipleObj && !c.IsEmpty && !generateInHand) || (spawnOnlyIfEmpty && generateInThis.childCount > 0) || onCooldown)
+            if ((nrOfSpawns == 0 && !infiniteStack) || (container!=null && !container.AcceptMultipleObj && !container.IsEmpty && !generateInHand) || (spawnOnlyIfEmpty && generateInThis.childCount > 0) || onCooldown)
                 return;
             // StartCoroutine runs up to the first yield at once, so onCooldown is already true
             // before the spawn below and blocks any other delayed call in that window.

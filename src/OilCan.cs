@@ -130,7 +130,7 @@ namespace Zalmera
 
                 // Progress lives on the defect, so leaving the zone and returning resumes from
                 // where it stopped.
-                StartCoroutine(GasTimer());
+                StartCoroutine(OilTimer());
             }   
         }
 
@@ -143,7 +143,7 @@ namespace Zalmera
             StopAllCoroutines();
         }
 
-        private IEnumerator GasTimer()
+        private IEnumerator OilTimer()
         {
             // Adds 0.02 per frame, about 50 frames from 0 to 1; an already fixed defect finishes
             // at once.
