@@ -63,11 +63,11 @@ namespace Zalmera
 		
 		void ChoseSlot() 
 		{
-			int ran = Random.Range (0, slots.Count);
-			if(!randomSlotNrs.Contains(ran))
+			int slotNr = Random.Range (0, slots.Count);
+			if(!randomSlotNrs.Contains(slotNr))
 			{
-				randomSlotNrs.Add(ran);
-				slots [ran].gameObject.SetActive (true);
+				randomSlotNrs.Add(slotNr);
+				slots [slotNr].gameObject.SetActive (true);
 			}
 		}
 		

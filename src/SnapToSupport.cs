@@ -85,11 +85,11 @@ namespace Zalmera
 						else
 							transform.localScale = new Vector3 (1, 1, 1);
 
-						float fd = Vector3.Distance (item.end.position, item.start.position);
-						float dd = Vector3.Distance (item.start.position, closestPoint);
+						float hangerLength = Vector3.Distance (item.end.position, item.start.position);
+						float distanceFromStart = Vector3.Distance (item.start.position, closestPoint);
 						// Sorting order follows the position along the hanger, e.g. start_order
 						// 10, end_order 20, halfway gives 15. The int cast truncates.
-						var newOrder =(int) Mathf.Lerp ((float)item.start_order, (float)item.end_order, dd / fd);
+						var newOrder =(int) Mathf.Lerp ((float)item.start_order, (float)item.end_order, distanceFromStart / hangerLength);
 						var srs = gameObject.GetComponentsInChildren<SpriteRenderer> (); 
 						foreach (var sr in srs) {
 							sr.sortingOrder = newOrder;
