@@ -93,8 +93,8 @@ namespace Zalmera
 			if(!randomizedRims.Contains(allTheRims[randomNr]))
 			{
 				randomizedRims.Add(allTheRims[randomNr]);
-				rim = (GameObject)Instantiate(allTheRims[randomNr]);
-				duplicatedRim = (GameObject)Instantiate(rim);
+				rim = Instantiate(allTheRims[randomNr]);
+				duplicatedRim = Instantiate(rim);
 			}
 			else
 			{

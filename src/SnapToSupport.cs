@@ -89,7 +89,7 @@ namespace Zalmera
 						float distanceFromStart = Vector3.Distance (item.start.position, closestPoint);
 						// Sorting order follows the position along the hanger, e.g. start_order
 						// 10, end_order 20, halfway gives 15. The int cast truncates.
-						var newOrder =(int) Mathf.Lerp ((float)item.start_order, (float)item.end_order, distanceFromStart / hangerLength);
+						var newOrder =(int) Mathf.Lerp (item.start_order, item.end_order, distanceFromStart / hangerLength);
 						var srs = gameObject.GetComponentsInChildren<SpriteRenderer> (); 
 						foreach (var sr in srs) {
 							sr.sortingOrder = newOrder;

@@ -48,7 +48,7 @@ namespace Zalmera {
         }
 
         private void HandleMouseDrag() {
-            RaycastHit2D[] mudHit = Physics2D.RaycastAll((Vector2)(transform.position + raycastOffset), Vector2.down, 0f, mudLayer);
+            RaycastHit2D[] mudHit = Physics2D.RaycastAll(transform.position + raycastOffset, Vector2.down, 0f, mudLayer);
             MudGroupController _mudGroup = null;
 
             foreach (RaycastHit2D mHit in mudHit) {
@@ -75,7 +75,7 @@ namespace Zalmera {
                 StopAllCoroutines();
             }
 
-            RaycastHit2D[] mudAreaHit = Physics2D.RaycastAll((Vector2)(transform.position + raycastOffset), Vector2.down, 0f, mudAreaLayer);
+            RaycastHit2D[] mudAreaHit = Physics2D.RaycastAll(transform.position + raycastOffset, Vector2.down, 0f, mudAreaLayer);
             MudArea _area = null;
 
             foreach (RaycastHit2D mHit in mudAreaHit) {
