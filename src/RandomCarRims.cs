@@ -32,8 +32,7 @@ namespace Zalmera
 			{
 				if(!con.IsEmpty)
 				{
-					PickController[] pcs = con.GetComponentsInChildren<PickController>();
-					foreach(PickController pc in pcs)
+					foreach(PickController pc in con.GetComponentsInChildren<PickController>())
 					{
 						pc.SelfDestroy();
 					}
@@ -51,8 +50,7 @@ namespace Zalmera
 			{
 				if(!con.IsEmpty)
 				{
-					PickController[] pcs = con.GetComponentsInChildren<PickController>();
-					foreach(PickController pc in pcs)
+					foreach(PickController pc in con.GetComponentsInChildren<PickController>())
 					{
 						pc.SelfDestroy();
 					}

@@ -90,8 +90,7 @@ namespace Zalmera
 						// Sorting order follows the position along the hanger, e.g. start_order
 						// 10, end_order 20, halfway gives 15. The int cast truncates.
 						var newOrder =(int) Mathf.Lerp (item.start_order, item.end_order, distanceFromStart / hangerLength);
-						var srs = gameObject.GetComponentsInChildren<SpriteRenderer> (); 
-						foreach (var sr in srs) {
+						foreach (var sr in gameObject.GetComponentsInChildren<SpriteRenderer> ()) {
 							sr.sortingOrder = newOrder;
 						}
 
