@@ -37,7 +37,7 @@ public class Mouth : MonoBehaviour
 		// its previous value.
 		foreach (GameObject bubble in gumBubbles) {
 			if (bubble.GetComponent<GumBubble>().bubbleColor == color) {
-				gumBubble = (GameObject)Instantiate(bubble);
+				gumBubble = Instantiate(bubble);
 			}
 		}
 		gumBubble.transform.SetParent(transform.parent);

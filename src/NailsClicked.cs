@@ -22,7 +22,7 @@ namespace Zalmera
 
 		void HandleMouseDown ()
 		{
-			bag = (GameObject)GameObject.Instantiate (bagPrefab);
+			bag = GameObject.Instantiate (bagPrefab);
 			// The bag's collider is turned off so it cannot be picked.
 			bag.GetComponent<BoxCollider2D> ().enabled = false;
 			// Places the bag to the right of and below the nails, with a small z offset to
