@@ -47,7 +47,7 @@ namespace Zalmera
 		}
 
 		float OverTimer;
-		float CharacterOverDiference;
+		float LastOverTime;
 
 		/// <summary>
 		/// Called each frame while hovered. A gap over 0.5 s restarts the count, and 0.8 s of
@@ -59,9 +59,9 @@ namespace Zalmera
 			{
 				return;
 			}
-			if (Time.time - CharacterOverDiference > 0.5f)
+			if (Time.time - LastOverTime > 0.5f)
 				OverTimer = 0;
-			CharacterOverDiference = Time.time;
+			LastOverTime = Time.time;
 			OverTimer += Time.deltaTime;
 			if (OverTimer >= 0.8f)
 			{

@@ -10,7 +10,7 @@ namespace Zalmera
 
 		PickController pc;
 		SpriteRenderer sr;
-		ObjectSpawner oj;
+		ObjectSpawner os;
 
 		bool isOpen;
 
@@ -20,9 +20,9 @@ namespace Zalmera
 			sr = GetComponentInChildren<SpriteRenderer>();
 			// Includes inactive objects, because the spawner stays inactive until the bag is
 			// opened.
-			oj = GetComponentInChildren<ObjectSpawner>(true);
+			os = GetComponentInChildren<ObjectSpawner>(true);
 
-			oj.OnObjSpawn += HandleObjectSpawn;
+			os.OnObjSpawn += HandleObjectSpawn;
 			pc.OnMouseDown += HandleMouseDown;
 		}
 
@@ -35,7 +35,7 @@ namespace Zalmera
 				sr.sprite = openedSprite;
 				isOpen = true;
 
-				oj.gameObject.SetActive(true);
+				os.gameObject.SetActive(true);
 			}
 		}
 
@@ -43,7 +43,7 @@ namespace Zalmera
 		void HandleObjectSpawn (GameObject go)
 		{
 			// When the spawner reports no spawns left, the bag turns into trash.
-			if (oj.nrOfSpawns <= 0)
+			if (os.nrOfSpawns <= 0)
 			{
 				sr.sprite = trashSprite;	
 			}

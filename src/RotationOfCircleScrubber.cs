@@ -19,9 +19,9 @@ namespace Zalmera
 
         IEnumerator RotateThis()
         {
-            float endtime = 5;
+            float duration = 5;
             float startTime = Time.time;
-            while (endtime > Time.time - startTime){
+            while (duration > Time.time - startTime){
                 transform.localEulerAngles = new Vector3(0, 0, -Time.time * 500);
                 yield return null;
             }
