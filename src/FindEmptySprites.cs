@@ -10,8 +10,7 @@ namespace Zalmera{
             // Rebuilt on Start, replacing any list assigned in the Inspector.
             sr = new List<SpriteRenderer>();
             // Also checks this object's own renderer, and skips inactive children.
-            SpriteRenderer[] spriteRen= this.gameObject.GetComponentsInChildren<SpriteRenderer>();
-            foreach(SpriteRenderer s in spriteRen){
+            foreach(SpriteRenderer s in this.gameObject.GetComponentsInChildren<SpriteRenderer>()){
                 if(s.sprite == null ){
                     sr.Add(s);
                 }

@@ -29,8 +29,7 @@ public static class Help {
 		}
 		if (obj == null)
 		{
-			System.Type t = typeof(T);
-			Debug.LogWarning("Make shure " + t.Name + " is attached to "+ob.name+"!");
+			Debug.LogWarning("Make shure " + typeof(T).Name + " is attached to "+ob.name+"!");
 			return false;
 		}
 		return true;

@@ -21,9 +21,8 @@ namespace Zalmera
 
 		void HandleReceivedObject (PickController pc)
 		{
-			Sticker sticker = pc.GetComponent<Sticker> ();
 			// The received object must carry a Sticker component.
-			stickerSr.sprite = sticker.closedStickerSprite;
+			stickerSr.sprite = pc.GetComponent<Sticker> ().closedStickerSprite;
 		}
 
 		public void CarWasPurchased()
