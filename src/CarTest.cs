@@ -87,7 +87,7 @@ namespace Zalmera
 
         PickController character;
 
-        float lastOverTime;
+        float LastOverTime;
         float OverTimer;
 
         bool isSnapped;
@@ -785,11 +785,11 @@ namespace Zalmera
             // Hover timer for the dealership button. A gap of more than 0.5 s since the last call
             // restarts the count, so the car must stay over the button for 0.8 s of drag frames in
             // a row.
-            if (Time.time - lastOverTime > 0.5f)
+            if (Time.time - LastOverTime > 0.5f)
             {
                 OverTimer = 0.0f;
             }
-            lastOverTime = Time.time;
+            LastOverTime = Time.time;
             OverTimer += Time.deltaTime;
 
             if (OverTimer >= 0.8f)
