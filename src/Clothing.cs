@@ -243,7 +243,6 @@ namespace Zalmera {
 				targetPosition = owner.transform.position.y + owner.PolyCollBasePoint - currentCloth.GetComponent<PickController> ().PolyCollBasePoint;
 			} else {
 				var cont = owner.GetComponentInParent<Container> ();
-				var sr = GetComponentInChildren<SpriteRenderer> ();
 				targetPosition = cont.transform.position.y + cont.dropPoint.y;
 				print ("name " + this.name + " c name " + owner.name + " " + cont.dropPoint.y);
 			}
@@ -257,9 +256,6 @@ namespace Zalmera {
 				yield return null;
 			}
 
-			var colliderBasePoint = (Vector2)(owner.GetComponent<PolygonCollider2D> ().bounds.center) - new Vector2(0,owner.GetComponent<PolygonCollider2D>().bounds.extents.y);
-
-			var floorCol = Physics2D.OverlapPoint (colliderBasePoint, LayerMask.GetMask("L_FREEZE"));
 			GetComponent<Rigidbody2D> ().isKinematic = true;
 			owner.onFreezeLayer = true;
 

@@ -224,7 +224,6 @@ namespace Zalmera
         /// </summary>
         IEnumerator FadeOutMudSprite(SpriteRenderer sr, int nrGroup)
         {
-            float endTime = Time.time + .5f;
             float startTime = Time.time;
             while (Time.time - startTime < .625f)
             {

@@ -51,7 +51,7 @@ namespace Zalmera
                         // The particle system is parented to the pillar and spawned at the
                         // pointer. Its sorting was set just above so it draws over the pillar
                         // sprite.
-                        var eff = Instantiate(effect, new Vector3(InputManager.Instance.GetMousePosition.x, InputManager.Instance.GetMousePosition.y, 0), Quaternion.Euler(xRotation, 0, 0), transform);
+                        Instantiate(effect, new Vector3(InputManager.Instance.GetMousePosition.x, InputManager.Instance.GetMousePosition.y, 0), Quaternion.Euler(xRotation, 0, 0), transform);
 
                         SoundManager.Instance.Play(SoundManager.SoundType.Effect, brakeSound.name);
                     }

@@ -147,7 +147,6 @@ namespace Zalmera
 		private void HandleMouseUp()
 		{
 
-			float strenght = mouseDelta.magnitude;
 			// Any horizontal motion at release throws the car with an impulse of 20 times
 			// mouseDelta.x, y frozen. Update then watches it through verifyCarPos.
 			if (Mathf.Abs (mouseDelta.x) != 0f) {
